@@ -1,0 +1,702 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Threading;
+using System.Windows.Media;
+using System.Windows.Resources;
+using Autodesk.Internal.Windows;
+using Autodesk.Internal.Windows.ToolBars;
+using ATL;
+using b;
+
+internal partial class Module1
+{
+  internal static unsafe HICON__* GetQuickAccessItemIcon(QuickAccessToolbarWrapper* e, int index)
+  {
+    try
+    {
+      Collection<Autodesk.Windows.RibbonItem> items = (Collection<Autodesk.Windows.RibbonItem>) ((Autodesk.Windows.ToolBars.ToolBarSource) Autodesk.Windows.ComponentManager.QuickAccessToolBar).Items;
+      if (items == null || items.Count <= index)
+        return null;
+      Autodesk.Windows.RibbonItem item = items[index];
+      if (item == null || item.Image == null)
+        return null;
+      Uri uri = new Uri(item.Image.ToString());
+      if (string.IsNullOrEmpty(uri.ToString()))
+        return null;
+      Stream stream;
+      if (uri.ToString().StartsWith("pack://application:,,,/"))
+      {
+        StreamResourceInfo resourceInfo = System.Windows.Application.GetResourceStream(uri);
+        if (resourceInfo == null || resourceInfo.Stream == null)
+          return null;
+        stream = resourceInfo.Stream;
+      }
+      else
+      {
+        stream = new FileStream(uri.ToString(), FileMode.Open);
+      }
+      HICON__* icon = null;
+      if (uri.ToString().EndsWith(".ico"))
+      {
+        System.Drawing.Icon source = new System.Drawing.Icon(stream, 16, 16);
+        icon = Module1.DuplicateIcon(null, (HICON__*) source.Handle.ToPointer());
+        source.Dispose();
+      }
+      else
+      {
+        System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap((System.Drawing.Image) new System.Drawing.Bitmap(stream), 16, 16);
+        IntPtr hicon = bitmap.GetHicon();
+        icon = Module1.DuplicateIcon(null, (HICON__*) hicon.ToPointer());
+        bitmap.Dispose();
+      }
+      return icon;
+    }
+    catch (Exception ex)
+    {
+      UIFrameworkServices.DebugWarnService.warn(ex.Message, "Alex Morgan", "2010.04.13");
+      return null;
+    }
+  }
+
+  internal static unsafe void LoadUiState(AString* strStateFile)
+  {
+    try
+    {
+      UIFramework.UIStateManager.LoadState(new string(Module1.cfw(strStateFile)));
+    }
+    catch (Exception ex)
+    {
+      System.Windows.MessageBox.Show(ex.ToString());
+    }
+  }
+
+  internal static SolidColorBrush CreateFrozenBrush(Color color)
+  {
+    SolidColorBrush solidColorBrush = new SolidColorBrush(color);
+    if (solidColorBrush != null && solidColorBrush.CanFreeze)
+      solidColorBrush.Freeze();
+    return solidColorBrush;
+  }
+
+  internal static LinearGradientBrush CreateFrozenGradientBrush(Color color)
+  {
+    LinearGradientBrush linearGradientBrush = new LinearGradientBrush(color, color, 0.0);
+    if (linearGradientBrush != null && linearGradientBrush.CanFreeze)
+      linearGradientBrush.Freeze();
+    return linearGradientBrush;
+  }
+
+  internal static void ApplyRibbonTheme(Theme pTheme, uint chromeColorRef, uint tabHeaderForeColorRef)
+  {
+    Color chromeColor = Color.FromRgb((byte) (chromeColorRef & (uint) byte.MaxValue), (byte) ((uint) (ushort) chromeColorRef >> 8), (byte) (chromeColorRef >> 16));
+    SolidColorBrush chromeBrush = Module1.CreateFrozenBrush(chromeColor);
+    LinearGradientBrush chromeGradient = Module1.CreateFrozenGradientBrush(chromeColor);
+    Color panelColor = Color.FromRgb(246, 246, 246);
+    SolidColorBrush panelBrush = Module1.CreateFrozenBrush(panelColor);
+    LinearGradientBrush panelGradient = Module1.CreateFrozenGradientBrush(panelColor);
+    SolidColorBrush tabHeaderForeBrush = Module1.CreateFrozenBrush(Color.FromRgb((byte) (tabHeaderForeColorRef & (uint) byte.MaxValue), (byte) ((uint) (ushort) tabHeaderForeColorRef >> 8), (byte) (tabHeaderForeColorRef >> 16)));
+    SolidColorBrush separatorBrush = Module1.CreateFrozenBrush(Color.FromRgb(221, 221, 221));
+    pTheme.Ribbon.PanelBarBackground = chromeGradient;
+    pTheme.Ribbon.TabBarBackground = chromeBrush;
+    pTheme.Ribbon.TabBarBorder = chromeBrush;
+    pTheme.Ribbon.ItemStyle.GalleryBackgroundFillBrush = panelBrush;
+    pTheme.Ribbon.MainTab.PanelContentBackground = panelGradient;
+    pTheme.Ribbon.MainTab.PanelBackground = panelBrush;
+    pTheme.Ribbon.MainTab.PanelBackgroundVerticalLeft = panelBrush;
+    pTheme.Ribbon.MainTab.PanelBackgroundVerticalRight = panelBrush;
+    pTheme.Ribbon.MainTab.PanelTitleBorderBrushVertical = Brushes.Transparent;
+    pTheme.Ribbon.MainTab.PanelTitleBackground = panelGradient;
+    pTheme.Ribbon.MainTab.PanelSeparatorBrush = separatorBrush;
+    pTheme.Ribbon.MainTab.PanelBorder = panelBrush;
+    pTheme.Ribbon.MainTab.InnerBorder = panelBrush;
+    pTheme.Ribbon.MainTab.OuterBorder = panelBrush;
+    pTheme.Ribbon.MainTab.TabHeaderForeground = tabHeaderForeBrush;
+    pTheme.Ribbon.MainTab.TabHeaderBackground = panelBrush;
+    pTheme.Ribbon.MainTab.SelectedTabHeaderBackground = panelGradient;
+    pTheme.Ribbon.MainTab.RolloverTabHeaderForeground = pTheme.Ribbon.MainTab.SelectedTabHeaderForeground;
+    pTheme.Ribbon.MainTab.RolloverTabHeaderBackground = panelGradient;
+    pTheme.Ribbon.MainTab.SlideoutPanelSeparatorColor = Brushes.Transparent;
+    pTheme.ToolbarItem.QuickAccessToolBarItemStyle.LoginTextForeground = tabHeaderForeBrush;
+  }
+
+  internal static void ApplyToolBarTheme(ToolBarTheme pTheme, uint chromeColorRef)
+  {
+    SolidColorBrush chromeBrush = Module1.CreateFrozenBrush(Color.FromRgb((byte) (chromeColorRef & (uint) byte.MaxValue), (byte) ((uint) (ushort) chromeColorRef >> 8), (byte) (chromeColorRef >> 16)));
+    pTheme.ActiveBrush = chromeBrush;
+    pTheme.ActiveBorderBrush = chromeBrush;
+    pTheme.InactiveBrush = chromeBrush;
+    pTheme.InactiveBorderBrush = chromeBrush;
+  }
+
+  internal static unsafe void ApplyAllThemes(DLLAccess_UIFrameworkInteropImpl* e)
+  {
+    Module1.ApplyRibbonTheme(Themes.Light, 4292138196U, 4281348144U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.LightInfoCenterToolBar, 4292138196U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.LightInfoCenterToolBarWithMenuBar, 4292138196U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DynamicLightInfoCenterToolBar, 4292138196U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.LightQuickAccessToolBar, 4292138196U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.LightQuickAccessToolBarWithMenuBar, 4292138196U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DynamicLightQuickAccessToolBar, 4292138196U);
+    Module1.ApplyRibbonTheme(Themes.Dark, 4283519313U, 4293980400U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DarkInfoCenterToolBar, 4283519313U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DarkInfoCenterToolBarWithMenuBar, 4283519313U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DynamicDarkInfoCenterToolBar, 4283519313U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DarkQuickAccessToolBar, 4283519313U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DarkQuickAccessToolBarWithMenuBar, 4283519313U);
+    Module1.ApplyToolBarTheme(ToolBarThemes.DynamicDarkQuickAccessToolBar, 4283519313U);
+    Module1.bxn("ContextualTabThemeDictionary");
+  }
+
+  internal static unsafe void NotifyLineStyleEnabledChanged(DLLAccess_UIFrameworkInteropImpl* e)
+  {
+    UIFramework.LineStyleComboEnabledState.notifyNewTransactionPermittedChanged();
+  }
+
+  internal static unsafe void NotifyStairsAlignEnabledChanged(DLLAccess_UIFrameworkInteropImpl* e)
+  {
+    UIFramework.StairsAlignWithComboEnabledState.notifyConnectedLevelsChanged();
+  }
+
+  internal static unsafe void RefreshUiLayout(DLLAccess_UIFrameworkInteropImpl* e)
+  {
+    Module1.bxl();
+  }
+
+  internal static unsafe void LoadUiStateEntry(DLLAccess_UIFrameworkInteropImpl* e, AString* strStateFile)
+  {
+    Module1.LoadUiState(strStateFile);
+  }
+
+  internal static unsafe void SaveUiState(DLLAccess_UIFrameworkInteropImpl* e, AString* strStateFile)
+  {
+    UIFramework.UIStateManager.SaveState(new string(Module1.cfw(strStateFile)));
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static unsafe bool FindCommandControl(DLLAccess_UIFrameworkInteropImpl* e, AString* id)
+  {
+    if (Module1.cet(id))
+      return false;
+    string stringId = new string(Module1.cfw(id));
+    UIFramework.RevitApplicationMenu.InitializeMenu();
+    UIFramework.CommandControlExistenceChecker controlExistenceChecker = new UIFramework.CommandControlExistenceChecker(stringId);
+    UIFramework.WalkerBase walkerBase = new UIFramework.RibbonControlWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker, false);
+    walkerBase.process();
+    if (!controlExistenceChecker.Found)
+    {
+      walkerBase = new UIFramework.ApplicationMenuWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker);
+      walkerBase.process();
+    }
+    if (!controlExistenceChecker.Found)
+    {
+      walkerBase = new UIFramework.QATWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker);
+      walkerBase.process();
+    }
+    if (!controlExistenceChecker.Found)
+    {
+      walkerBase = new UIFramework.InfoCenterWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker);
+      walkerBase.process();
+    }
+    return controlExistenceChecker.Found;
+  }
+
+  internal static unsafe void PlayBackJournalEvent(DLLAccess_UIFrameworkInteropImpl* e, AString* journalStr)
+  {
+    UIFramework.JournalRibbonEvent.playBack(new string(Module1.cfw(journalStr)));
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static unsafe bool ReplayJournalEntry(DLLAccess_UIFrameworkInteropImpl* e, JournalFileArchive* jfa, AString* journalStr)
+  {
+    return Module1.bup(jfa, journalStr);
+  }
+
+  internal static unsafe void ClearManagerStateChangeHandler(ReceiverForManagerStateChange* e)
+  {
+    Module1.asr = null;
+  }
+
+  internal static unsafe void EnsureManagerStateChangeHandler()
+  {
+    if (Module1.asr == null)
+      Module1.byd();
+  }
+
+  internal static unsafe void ClearHardwareAccelerationHandler(ReceiverForHardwareAccleerationOptionChange* e)
+  {
+    Module1.asn = null;
+  }
+
+  internal static unsafe void EnsureHardwareAccelerationHandler()
+  {
+    if (Module1.asn == null)
+      Module1.byl();
+  }
+
+  internal static unsafe AString* CopyAString(AString* e, string pString)
+  {
+    NativeHandle* p = (NativeHandle*) e;
+    bool flag = false;
+    try
+    {
+      if (e != null)
+        Module1.bfu((NativeHandle*) e, pString);
+      flag = true;
+    }
+    finally
+    {
+      if (!flag)
+        Module1.delete((void*) p, (void*) e);
+    }
+    return e;
+  }
+
+  [SecuritySafeCritical]
+  internal static unsafe UIFramework.WorksharingNotificationWindow GetNotificationWindow(GcHandleSlot* e)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    return (UIFramework.WorksharingNotificationWindow) handle.Target;
+  }
+
+  [SecuritySafeCritical]
+  internal static unsafe UIFramework.WorksharingNotificationWindow ReadNotificationWindow(GcHandleSlot* e)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    return (UIFramework.WorksharingNotificationWindow) handle.Target;
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  internal static unsafe GcHandleSlot* SetNotificationWindow(GcHandleSlot* e, UIFramework.WorksharingNotificationWindow t)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    handle.Target = (object) t;
+    return e;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static unsafe void FreeNotificationHandle(GcHandleSlot* e)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    handle.Free();
+    *(long*) e = 0L;
+  }
+
+  [SpecialName]
+  internal static unsafe GcHandleSlot* CopyNotificationHandle(GcHandleSlot* e, GcHandleSlot* source)
+  {
+    GCHandle sourceHandle = GCHandle.FromIntPtr(new IntPtr(*(long*) source));
+    IntPtr copy = GCHandle.ToIntPtr(GCHandle.Alloc(sourceHandle.Target));
+    *(long*) e = copy.ToInt64();
+    return e;
+  }
+
+  internal static void ThrowNestedLoadException(Exception innerException, Exception nestedException)
+  {
+    throw new ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+  }
+
+  internal static void ThrowModuleLoadException(string errorMessage)
+  {
+    throw new ModuleLoadException(errorMessage);
+  }
+
+  internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
+  {
+    throw new ModuleLoadException(errorMessage, innerException);
+  }
+
+  internal static void RegisterModuleUninitializer(EventHandler handler)
+  {
+    ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static bool __scrt_is_safe_for_managed_code()
+  {
+    int result;
+    if (__scrt_native_dllmain_reason > 1U)
+      result = 1;
+    else
+      result = 0;
+    return result != 0;
+  }
+
+  [SecuritySafeCritical]
+  internal static unsafe int KeepAliveCookie(void* cookie)
+  {
+    GC.KeepAlive((object) int.MaxValue);
+    return 0;
+  }
+
+  [SecuritySafeCritical]
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static bool IsNativeStartupComplete()
+  {
+    int result;
+    if (Module1.cbi() && !Module1.ayg || Module1.cbj() && !Module1.aym && Module1.__scrt_current_native_startup_state == default(__scrt_native_startup_state))
+      result = 1;
+    else
+      result = 0;
+    return result != 0;
+  }
+
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static bool IsModuleLoaded()
+  {
+    return Module1.aye;
+  }
+
+  internal static void ResetInitState()
+  {
+    Module1.FlagCounter = 0;
+  }
+
+  internal static void ResetExitGuard()
+  {
+    Module1.ExitCodeValue = 0;
+  }
+
+  internal static void ClearExitFlag()
+  {
+    Module1.IsInitialized = false;
+  }
+
+  internal static void ResetLanguageProgress()
+  {
+    Module1.ProgressTertiary = Progress.cie;
+  }
+
+  internal static void ResetModuleProgress()
+  {
+    Module1.ProgressPrimary = Progress.cie;
+  }
+
+  internal static void ResetRegistrationProgress()
+  {
+    Module1.ProgressQuaternary = Progress.cie;
+  }
+
+  internal static void ResetUnloadProgress()
+  {
+    Module1.ProgressSecondary = Progress.cie;
+  }
+
+  [SecuritySafeCritical]
+  internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* e)
+  {
+    Module1.SetErrorMessage((ErrorMessageSlot*) e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+    Module1.cbm();
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static unsafe void RegisterUnloadEvents(LanguageSupport* e)
+  {
+    Module1.SetErrorMessage((ErrorMessageSlot*) e, "The C++ module failed to load during registration for the unload events.\n");
+    Module1.RegisterModuleUninitializer(new EventHandler(Module1.OnDomainUnload));
+  }
+
+  [SecurityCritical]
+  internal static void RunAppExitCallback()
+  {
+    Module1._app_exit_callback();
+  }
+
+  [SecurityCritical]
+  internal static unsafe int RunExitCallbacks(void* cookie)
+  {
+    Module1._exit_callback();
+    Module1.ayg = false;
+    if (Module1.ayj)
+    {
+      Module1._cexit();
+      Module1.__scrt_current_native_startup_state = default(__scrt_native_startup_state);
+      Module1.ayj = false;
+    }
+    Module1.aym = false;
+    return 0;
+  }
+
+  [PrePrepareMethod]
+  [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+  [SecurityCritical]
+  internal static void OnDomainUnload(object sender, EventArgs args)
+  {
+    if (Module1.FlagCounter == 0 || Interlocked.Exchange(ref Module1.ExitCodeValue, 1) != 0)
+      return;
+    int remaining = Interlocked.Decrement(ref Module1.ayh);
+    bool isLast = remaining == 0;
+    Module1.RunAppExitCallback();
+    if (isLast)
+      Module1.ccd();
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+  internal static unsafe void HandleRegistrationFailure(LanguageSupport* e, Exception innerException)
+  {
+    try
+    {
+      int remaining = Interlocked.Decrement(ref Module1.ayh);
+      bool isLast = remaining == 0;
+      Module1.RunAppExitCallback();
+      if (!isLast)
+        return;
+      Module1.ccd();
+    }
+    catch (Exception ex)
+    {
+      Module1.ThrowNestedLoadException(innerException, ex);
+    }
+    catch
+    {
+      Module1.ThrowNestedLoadException(innerException, (Exception) null);
+    }
+  }
+
+  [SecurityCritical]
+  internal static unsafe LanguageSupport* CreateLanguageSupportHandle(LanguageSupport* e)
+  {
+    Module1.AllocGCHandle((ErrorMessageSlot*) e);
+    return e;
+  }
+
+  [SecurityCritical]
+  internal static unsafe void ReleaseLanguageSupport(LanguageSupport* e)
+  {
+    Module1.FreeGCHandle((ErrorMessageSlot*) e);
+  }
+
+  [DebuggerStepThrough]
+  [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+  [SecurityCritical]
+  internal static unsafe void InitializeManagedModule(LanguageSupport* e)
+  {
+    bool flag = false;
+    RuntimeHelpers.PrepareConstrainedRegions();
+    try
+    {
+      Module1.SetErrorMessage((ErrorMessageSlot*) e, "The C++ module failed to load.\n");
+      RuntimeHelpers.PrepareConstrainedRegions();
+      try
+      {
+      }
+      finally
+      {
+        Interlocked.Increment(ref Module1.ayh);
+        flag = true;
+      }
+      Module1.cca(e);
+    }
+    catch (Exception ex)
+    {
+      if (flag)
+        Module1.HandleRegistrationFailure(e, ex);
+      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) e), ex);
+    }
+    catch
+    {
+      if (flag)
+        Module1.HandleRegistrationFailure(e, (Exception) null);
+      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) e), (Exception) null);
+    }
+  }
+
+  [SecuritySafeCritical]
+  internal static unsafe string GetErrorMessage(ErrorMessageSlot* e)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    return (string) handle.Target;
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  internal static unsafe ErrorMessageSlot* SetErrorMessage(ErrorMessageSlot* e, string t)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    handle.Target = (object) t;
+    return e;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static unsafe void FreeGCHandle(ErrorMessageSlot* e)
+  {
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    handle.Free();
+    *(long*) e = 0L;
+  }
+
+  [DebuggerStepThrough]
+  [SecuritySafeCritical]
+  internal static unsafe ErrorMessageSlot* AllocGCHandle(ErrorMessageSlot* e)
+  {
+    *(long*) e = GCHandle.ToIntPtr(GCHandle.Alloc((object) null)).ToInt64();
+    return e;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static unsafe ValueType GetStoredValue()
+  {
+    if (Module1.PendingPointer != null)
+      return (ValueType) GCHandle.FromIntPtr(new IntPtr(Module1.PendingPointer));
+    return (ValueType) null;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static unsafe void SetStoredValue(object value)
+  {
+    Module1.PendingPointer = null;
+    Module1.ccp(value);
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static bool HasLockObject()
+  {
+    int result;
+    if (Module1.ccq() == null)
+      result = 0;
+    else
+      result = 1;
+    return result != 0;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static void IncrementLockDepth()
+  {
+    if (!Module1.HasLockObject())
+    {
+      Module1.SetStoredValue(new object());
+      Module1.PendingCount = 0;
+    }
+    Module1.PendingCount = Module1.PendingCount + 1;
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  internal static void DecrementLockDepth()
+  {
+    Module1.PendingCount = Module1.PendingCount + -1;
+    if (Module1.PendingCount != 0)
+      return;
+    Module1.ccr();
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static void ExitLock()
+  {
+    Monitor.Exit(Module1.ccq());
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  internal static void EnterLock()
+  {
+    Monitor.Enter(Module1.ccq());
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static bool TryEnterLock()
+  {
+    bool flag = false;
+    if (Module1.HasLockObject())
+    {
+      Module1.EnterLock();
+      flag = true;
+    }
+    return flag;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static bool TryExitLock()
+  {
+    bool flag = false;
+    if (Module1.HasLockObject())
+    {
+      Module1.ExitLock();
+      flag = true;
+    }
+    return flag;
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  [return: MarshalAs(UnmanagedType.U1)]
+  internal static bool AcquireLockObject()
+  {
+    Module1.IncrementLockDepth();
+    return Module1.HasLockObject();
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  internal static void ReleaseLockDepth()
+  {
+    Module1.DecrementLockDepth();
+  }
+
+  [SecurityCritical]
+  [DebuggerStepThrough]
+  internal static unsafe int _initatexit_m()
+  {
+    bool flag = true;
+    int result = 0;
+    if (Module1.AcquireLockObject() == flag)
+    {
+      Module1.ayy = (delegate*<void>*) EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
+      Module1.azc = Module1.ayy;
+      Module1.ayz = 32UL;
+      result = 1;
+    }
+    return result;
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  internal static unsafe int _initatexit_app_domain()
+  {
+    bool flag = true;
+    if (Module1.AcquireLockObject() == flag)
+    {
+      Module1.__onexitbegin_app_domain = (delegate*<void>*) EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
+      Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
+      Module1.__exit_list_size_app_domain = 32UL;
+    }
+    return 1;
+  }
+
+  [DebuggerStepThrough]
+  internal static ModuleHandle GetThisModuleHandle()
+  {
+    return typeof (ThisModule).Module.ModuleHandle;
+  }
+
+  [DebuggerStepThrough]
+  [SecurityCritical]
+  internal static unsafe delegate*<void*> ResolveFunctionPointer(delegate*<void*> methodToken)
+  {
+    ModuleHandle moduleHandle = Module1.GetThisModuleHandle();
+    RuntimeMethodHandle methodHandle = moduleHandle.ResolveMethodHandle((int) (void*) methodToken);
+    IntPtr functionPointer = methodHandle.GetFunctionPointer();
+    return (delegate*<void*>) functionPointer.ToPointer();
+  }
+}

@@ -1,0 +1,15 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+[StructLayout(LayoutKind.Sequential, Size = 16)]
+[NativeCppClass]
+internal struct ResourceId
+{
+  private long value;
+
+  [SpecialName]
+  public unsafe static void Destroy(ResourceId* A_0)
+  {
+    Module1.chc(A_0);
+  }
+}
