@@ -68,7 +68,7 @@ internal partial class Module1
   {
     try
     {
-      UIFramework.UIStateManager.LoadState(new string(Module1.cfw(strStateFile)));
+      UIFramework.UIStateManager.LoadState(new string(Module1.GetStringBuffer(strStateFile)));
     }
     catch (Exception ex)
     {
@@ -175,7 +175,7 @@ internal partial class Module1
 
   internal static unsafe void SaveUiState(DLLAccess_UIFrameworkInteropImpl* e, AString* strStateFile)
   {
-    UIFramework.UIStateManager.SaveState(new string(Module1.cfw(strStateFile)));
+    UIFramework.UIStateManager.SaveState(new string(Module1.GetStringBuffer(strStateFile)));
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
@@ -183,7 +183,7 @@ internal partial class Module1
   {
     if (Module1.cet(id))
       return false;
-    string stringId = new string(Module1.cfw(id));
+    string stringId = new string(Module1.GetStringBuffer(id));
     UIFramework.RevitApplicationMenu.InitializeMenu();
     UIFramework.CommandControlExistenceChecker controlExistenceChecker = new UIFramework.CommandControlExistenceChecker(stringId);
     UIFramework.WalkerBase walkerBase = new UIFramework.RibbonControlWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker, false);
@@ -208,7 +208,7 @@ internal partial class Module1
 
   internal static unsafe void PlayBackJournalEvent(DLLAccess_UIFrameworkInteropImpl* e, AString* journalStr)
   {
-    UIFramework.JournalRibbonEvent.playBack(new string(Module1.cfw(journalStr)));
+    UIFramework.JournalRibbonEvent.playBack(new string(Module1.GetStringBuffer(journalStr)));
   }
 
   [return: MarshalAs(UnmanagedType.U1)]

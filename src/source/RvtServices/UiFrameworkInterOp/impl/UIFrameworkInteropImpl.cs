@@ -26,14 +26,14 @@ internal partial class Module1
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	unsafe internal static bool IsDocPinned(AppMenuWrapper* self, AString* strDocName)
 	{
-		return UIFramework.RevitApplicationMenu.IsDocPinned(new System.String(cfw(strDocName)));
+		return UIFramework.RevitApplicationMenu.IsDocPinned(new System.String(GetStringBuffer(strDocName)));
 	}
 	#endregion
 
 	#region ribbonControlAccessor
 	unsafe internal static void ResetAikCache(accessedBy_getARibbonControl* accessor)
 	{
-		aik = 0L;
+		aik = null;
 	}
 
 	unsafe internal static void EnsureAikInitialized()
@@ -51,7 +51,7 @@ internal partial class Module1
 
 	unsafe internal static void ResetDocWorksharedObserverCache(namespace_getOnDocWorksharedObserver.accessedBy_getOnDocWorksharedObserver* accessor)
 	{
-		aib = 0L;
+		aib = null;
 	}
 
 	unsafe internal static void EnsureDocWorksharedObserverCreated()
@@ -146,7 +146,7 @@ internal partial class Module1
 	/// </summary>
 	unsafe internal static void NotifyDocClosed(ARibbonControlWrapper* self, AString* strDocName)
 	{
-		UIFramework.DocSwitchManager.onCloseDoc(new System.String(cfw(strDocName)));
+		UIFramework.DocSwitchManager.onCloseDoc(new System.String(GetStringBuffer(strDocName)));
 	}
 
 	unsafe internal static void ActivateStartupDoc(ARibbonControlWrapper* self)
@@ -201,7 +201,7 @@ internal partial class Module1
 
 	unsafe internal static void UpdateSketchGalleryCommand(ARibbonControlWrapper* self, AString* strCommand)
 	{
-		UIFramework.SketchGallery.updateSketchGallery(new System.String(cfw(strCommand)));
+		UIFramework.SketchGallery.updateSketchGallery(new System.String(GetStringBuffer(strCommand)));
 	}
 
 	#endregion // UpdateSketchGallery
@@ -224,7 +224,7 @@ internal partial class Module1
 	#region UpdateRibbon class
 	unsafe internal static void ResetRibbonCache(UpdateRibbon* self)
 	{
-		ahs = 0L;
+		ahs = null;
 	}
 
 	unsafe internal static void EnsureRibbonCreated()
@@ -237,7 +237,7 @@ internal partial class Module1
 	#region UpdateRibbonDesignOptions class
 	unsafe internal static void ResetRibbonDesignOptions(UpdateRibbonDesignOptions* self)
 	{
-		aho = 0L;
+		aho = null;
 	}
 
 	unsafe internal static void EnsureRibbonDesignOptionsCreated()
@@ -318,13 +318,13 @@ internal partial class Module1
 
 	unsafe internal static void ReleaseCommonToolTipProvider(CommonToolTipContentProvider* self)
 	{
-		chg((AToolTipContentProviderBase*)self);
+		ReleaseToolTipContentProvider((AToolTipContentProviderBase*)self);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	unsafe internal static bool HasToolTipForParamId(DLLAccess_UIFrameworkInteropImpl* self, AString* strParamId)
 	{
-		return UIFramework.RvtTooltip.LoadToolTip(new System.String(ceo(strParamId))) != null;
+		return UIFramework.RvtTooltip.LoadToolTip(new System.String(GetStringBuffer(strParamId))) != null;
 	}
 
 	unsafe internal static void ReleaseElemGridToolTipProvider(ElemGridToolTipContentProvider* self)
@@ -336,7 +336,7 @@ internal partial class Module1
 	#region enhancedTooltip
 	unsafe internal static void ResetEnhancedTooltipCache(accessedBy_getEnhancedTooltipWrapperAccessor* accessor)
 	{
-		any = 0L;
+		any = null;
 	}
 
 	unsafe internal static void EnsureEnhancedTooltipCreated()
@@ -347,12 +347,12 @@ internal partial class Module1
 
 	unsafe internal static void ShowEnhancedTooltip(EnhancedTooltipWrapper* self, AString* str)
 	{
-		UIFramework.EnhancedTooltipImpl.Show(new System.String(cfw(str)));
+		UIFramework.EnhancedTooltipImpl.Show(new System.String(GetStringBuffer(str)));
 	}
 
 	unsafe internal static void ShowEnhancedTooltipWithOrigin(EnhancedTooltipWrapper* self, AString* origin, AString* str)
 	{
-		UIFramework.EnhancedTooltipImpl.Show(new System.String(cfw(origin)), new System.String(cfw(str)));
+		UIFramework.EnhancedTooltipImpl.Show(new System.String(GetStringBuffer(origin)), new System.String(GetStringBuffer(str)));
 	}
 
 	unsafe internal static void CloseEnhancedTooltip(EnhancedTooltipWrapper* self)
@@ -860,7 +860,7 @@ internal partial class Module1
 
 	unsafe internal static void ReleaseShortcutDialogHandler(ShortcutDialogHandler* self)
 	{
-		cez((ACommandHandler*)self);
+		DestroyCommandHandler((ACommandHandler*)self);
 	}
 
 	#endregion  // ShortcutDialogHandler
@@ -921,7 +921,7 @@ internal partial class Module1
 
 	unsafe internal static void AddQatCustomizeItem(QuickAccessToolbarWrapper* self, AString* Id, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bAvailable)
 	{
-		UIFramework.RevitQuickAccessToolbar.AddCustomizeQATDlgItem(new System.String(cfw(Id)), bAvailable);
+		UIFramework.RevitQuickAccessToolbar.AddCustomizeQATDlgItem(new System.String(GetStringBuffer(Id)), bAvailable);
 	}
 	#endregion (functions: public)
 	unsafe internal static void EnableQatJournaling(d.SelfDisposingQATJournalingShutOff* self)

@@ -1,0 +1,212 @@
+// Stand-in for the native side the module imports: Revit's AString, GUIDvalue, ATL handle and base-class parts,
+// the Autodesk sign-in library, Collaborate's shell folder utilities, Revit's UI shell, the C runtime and Win32.
+// Plain: it keeps just the state that the module's calls set or read.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Autodesk.WebServicesUI;
+
+internal partial class Module1
+{
+	// AString: 8 bytes, a pointer to a NUL-terminated UTF-16 buffer
+	unsafe internal static char* EmptyStringBuffer = (char*)@new(2);
+
+	unsafe internal static char* GetStringBuffer(AString* str)
+	{
+		char* buffer = *(char**)str;
+		return buffer != null ? buffer : EmptyStringBuffer;
+	}
+
+	unsafe internal static bool cet(AString* str)
+	{
+		return *GetStringBuffer(str) == '\0';
+	}
+
+	unsafe internal static void bfu(ATL.NativeHandle* str, string value)
+	{
+		*(IntPtr*)str = Marshal.StringToHGlobalUni(value);
+	}
+
+	unsafe internal static void cah(AString* str, AString* source)
+	{
+		IntPtr old = *(IntPtr*)str;
+		*(IntPtr*)str = Marshal.StringToHGlobalUni(new string(GetStringBuffer(source)));
+		Marshal.FreeHGlobal(old);
+	}
+
+	unsafe internal static void ceq(AString* str)
+	{
+		Marshal.FreeHGlobal(*(IntPtr*)str);
+		*(long*)str = 0L;
+	}
+
+	// GUIDvalue: 16 bytes
+	unsafe internal static void* GetGuidValue(GUIDvalue* guid)
+	{
+		return guid;
+	}
+
+	unsafe internal static void cgk(GUIDvalue* guid, GUIDvalue* source)
+	{
+		*(System.Guid*)guid = *(System.Guid*)source;
+	}
+
+	unsafe internal static void cgf(ATL.NativeHandle* handle, ATL.NativeHandle* source)
+	{
+		*(long*)handle = *(long*)source;
+	}
+
+	unsafe internal static void cgg(ATL.NativeHandle* handle)
+	{
+		*(long*)handle = 0L;
+	}
+
+	unsafe internal static void chc(ResourceId* id)
+	{
+		*(System.Guid*)id = System.Guid.Empty;
+	}
+
+	// Revit base-class destructors: none of their native state exists here
+	unsafe internal static void DestroyCommandHandler(ACommandHandler* self) { }
+	unsafe internal static void ReleaseToolTipContentProvider(AToolTipContentProviderBase* self) { }
+	unsafe internal static void ckc(ElemGridToolTipContentProviderBase* self) { }
+	unsafe internal static void chx(JournalDataAttribute* self) { }
+	unsafe internal static void bta(NativeRecord19* self) { }
+	unsafe internal static void bsx(NativeRecord20* self) { }
+	unsafe internal static void ReleaseSingleton(Singleton* self) { }
+	unsafe internal static void ReleasePropertyGridCreator(IPropertyGridCreator* self) { }
+	unsafe internal static void cln(JournalMgrBase.Mute* self) { }
+	unsafe internal static void DestroyStdIteratorTag(StdIteratorTag* self) { }
+	unsafe internal static void ReleaseStdNodeHandle(StdNodeHandle* self) { }
+
+	// A NarrowString's first 8 bytes point to its buffer
+	unsafe internal static void FreeNarrowString(NarrowString* str)
+	{
+		Marshal.FreeHGlobal(*(IntPtr*)str);
+		*(long*)str = 0L;
+	}
+
+	// The native quick access toolbar base's answers when the ribbon library has no items
+	unsafe internal static int clr(QuickAccessToolbarWrapperBase* self)
+	{
+		return 0;
+	}
+
+	unsafe internal static bool clq(QuickAccessToolbarWrapperBase* self, int index)
+	{
+		return false;
+	}
+
+	// Sign-in library: no manager until the host makes one
+	unsafe internal static WebServicesUIManager* WebServicesManager;
+	internal static bool WebServicesManagerReady;
+	internal static bool WebServicesManagerBusy;
+	internal static bool WebServicesManagerActive;
+	internal static SSOStatus SsoStatus;
+
+	unsafe internal static WebServicesUIManager* GetWebServicesUIManager()
+	{
+		return WebServicesManager;
+	}
+
+	unsafe internal static bool IsManagerReady(WebServicesUIManager* manager)
+	{
+		return WebServicesManagerReady;
+	}
+
+	unsafe internal static bool IsManagerBusy(WebServicesUIManager* manager)
+	{
+		return WebServicesManagerBusy;
+	}
+
+	unsafe internal static bool IsManagerActive(WebServicesUIManager* manager)
+	{
+		return WebServicesManagerActive;
+	}
+
+	internal static void SetSsoStatus(SSOStatus status)
+	{
+		SsoStatus = status;
+	}
+
+	// Collaborate: references held on each shell folder
+	internal static Dictionary<int, int> FolderReferences = new Dictionary<int, int>();
+
+	internal static void CollaborateShellFolderUtils_referenceFolder(int folderIndex)
+	{
+		FolderReferences.TryGetValue(folderIndex, out int count);
+		FolderReferences[folderIndex] = count + 1;
+	}
+
+	internal static void CollaborateShellFolderUtils_releaseFolder(int folderIndex)
+	{
+		FolderReferences[folderIndex]--;
+	}
+
+	// Revit's UI shell
+	unsafe internal static WindowHandleNative* ShortcutDialogParent;
+	internal static int UiLayoutRefreshCount;
+	internal static string AppliedThemeDictionary;
+
+	unsafe internal static void bwe(WindowHandleNative* hParent)
+	{
+		ShortcutDialogParent = hParent;
+	}
+
+	internal static void bxl()
+	{
+		UiLayoutRefreshCount++;
+	}
+
+	internal static void bxn(string dictionaryName)
+	{
+		AppliedThemeDictionary = dictionaryName;
+	}
+
+	// C runtime and Win32
+	unsafe internal static void* @new(ulong size)
+	{
+		void* block = Marshal.AllocHGlobal(new IntPtr((long)size)).ToPointer();
+		memset(block, 0, size);
+		return block;
+	}
+
+	unsafe internal static void delete(void* block, ulong size)
+	{
+		Marshal.FreeHGlobal(new IntPtr(block));
+	}
+
+	unsafe internal static void memset(void* block, byte value, ulong size)
+	{
+		for (ulong i = 0; i < size; i++)
+			((byte*)block)[i] = value;
+	}
+
+	unsafe internal static void memmove(void* destination, void* source, ulong size)
+	{
+		Buffer.MemoryCopy(source, destination, size, size);
+	}
+
+	// memcpy_s: copies when it fits, else zeroes the destination
+	unsafe internal static void CopyMemoryChecked(void* destination, ulong destinationSize, void* source, ulong count)
+	{
+		if (count <= destinationSize)
+			memmove(destination, source, count);
+		else
+			memset(destination, 0, destinationSize);
+	}
+
+	unsafe internal static void* EncodePointer(void* pointer)
+	{
+		return pointer;
+	}
+
+	unsafe internal static HICON__* DuplicateIcon(void* instance, HICON__* icon)
+	{
+		return icon;
+	}
+
+	internal static void _cexit()
+	{
+	}
+}
