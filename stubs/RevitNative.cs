@@ -171,8 +171,12 @@ internal partial class Module1
 		return block;
 	}
 
+	// The block that was freed last
+	unsafe internal static void* LastDeleted;
+
 	unsafe internal static void delete(void* block, ulong size)
 	{
+		LastDeleted = block;
 		Marshal.FreeHGlobal(new IntPtr(block));
 	}
 
@@ -182,9 +186,16 @@ internal partial class Module1
 			((byte*)block)[i] = value;
 	}
 
+	// Copies backwards when the destination overlaps the end of the source (Mono's Buffer.MemoryCopy does not)
 	unsafe internal static void memmove(void* destination, void* source, ulong size)
 	{
-		Buffer.MemoryCopy(source, destination, size, size);
+		byte* to = (byte*)destination, from = (byte*)source;
+		if (to > from && to < from + size)
+			for (ulong i = size; i-- > 0;)
+				to[i] = from[i];
+		else
+			for (ulong i = 0; i < size; i++)
+				to[i] = from[i];
 	}
 
 	// memcpy_s: copies when it fits, else zeroes the destination
