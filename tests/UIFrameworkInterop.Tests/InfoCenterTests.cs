@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using Autodesk.Internal.InfoCenter;
+using Autodesk.Windows;
 using Autodesk.Private.InfoCenter;
 using UIFramework;
 using Xunit;
@@ -125,5 +126,32 @@ public unsafe class InfoCenterTests
       "Search drop-down menu's Item Clicked [Search Group]:Web",
       "Search drop-down menu's Item Clicked [Search Group]:Web [Search Category]:Blogs",
     }, CommCtrConnector.Journal);
+  }
+}
+
+public unsafe class InfoCenterHostTests
+{
+  [Fact]
+  public void InfoCenterAnswersAndHandsOnHelpAndSearch()
+  {
+    ComponentManager.InfoCenterToolBarHost.Handle = (IntPtr)0x4321;
+    Assert.True(Module1.GetInfoCenterHostWindowHandle(null) == (WindowHandleNative*)0x4321);
+    Module1.OnInfoCenterHelpRequested(null, new HelpEventArgs { IsChmFile = true, ChmFilename = "revit.chm", Topic = "walls" });
+    Assert.Equal(("revit.chm", "walls"), (CommCtrConnector.HelpFile, CommCtrConnector.HelpTopic));
+    Module1.OnInfoCenterHelpRequested(null, new HelpEventArgs { Uri = "http://localhost/help", Topic = "doors" });
+    Assert.Equal(("http://localhost/help", "doors"), (CommCtrConnector.HelpFile, CommCtrConnector.HelpTopic));
+
+    CommCtrConnector.SearchQuery = null;
+    Module1.OnInfoToolbarSearchRequested(null, new InfoToolbarItemEventArgs { ToolbarItem = InfoToolbarControls.SearchBox, QueryText = "roof" });
+    Assert.Null(CommCtrConnector.SearchQuery);
+    Module1.OnInfoToolbarSearchRequested(null, new InfoToolbarItemEventArgs { ToolbarItem = InfoToolbarControls.SearchButton, QueryText = "walls" });
+    Assert.Equal("walls", CommCtrConnector.SearchQuery);
+
+    ComponentManager.InfoCenterPaletteManager = null;
+    Assert.False(Module1.IsInfoCenterSubAware(null));
+    ComponentManager.InfoCenterPaletteManager = new PaletteMgr { SubAwareStatus = SubAwareStatus.Valid };
+    Assert.True(Module1.IsInfoCenterSubAware(null));
+    ComponentManager.InfoCenterPaletteManager.SubAwareStatus = SubAwareStatus.Unknown;
+    Assert.False(Module1.IsInfoCenterSubAware(null));
   }
 }
