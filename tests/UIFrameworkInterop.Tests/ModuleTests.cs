@@ -23,7 +23,8 @@ public unsafe class ModuleTests
   [Fact]
   public void DomainUnloadResetsTheSingletonsAndAsksForANewStart()
   {
-    Assert.Equal("ribbon reset: True, new start needed: True, lock held: False", RunInSecondDomain(StartThenWatchUnload));
+    Assert.Equal("ribbon reset: True, new start needed: True, lock held: False, exit order: " + new string('2', 40) + "1",
+      RunInSecondDomain(StartThenWatchUnload));
   }
 
   [Fact]
@@ -73,12 +74,20 @@ public unsafe class ModuleTests
     return probe.Result;
   }
 
+  private static string exitOrder = "";
+  private static void FirstExit() => exitOrder += "1";
+  private static void LaterExit() => exitOrder += "2";
+
+  // Exit handlers past the list's first 32 entries grow it; they run newest first
   private static void StartThenWatchUnload()
   {
     Module1.EnsureRibbonCreated();
+    Module1._atexit_m(&FirstExit);
+    for (int i = 0; i < 40; i++)
+      Module1._atexit_m(&LaterExit);
     var probe = (Probe)AppDomain.CurrentDomain.GetData("probe");
-    AppDomain.CurrentDomain.DomainUnload += (sender, e) => probe.Result =
-      $"ribbon reset: {Module1.ahs == null}, new start needed: {Module1.IsNativeStartupComplete()}, lock held: {Module1.HasLockObject()}";
+    AppDomain.CurrentDomain.DomainUnload += (sender, e) => probe.Result = $"ribbon reset: {Module1.ahs == null}, " +
+      $"new start needed: {Module1.IsNativeStartupComplete()}, lock held: {Module1.HasLockObject()}, exit order: {exitOrder}";
   }
 
   private static void StartWithoutUninitializer()
