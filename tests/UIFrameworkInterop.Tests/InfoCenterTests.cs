@@ -27,10 +27,13 @@ public unsafe class InfoCenterTests
   [Fact]
   public void ToolbarPalettesAreNamedAndAnUnknownOneIsNotJournaled()
   {
+    string[] expected = { "Subscription Center Button Clicked", "Communication Center Button Clicked", "Favorites Button Clicked", null };
     for (int index = 1; index <= 4; index++)
+    {
+      CommCtrConnector.Journal.Clear();
       Module1.OnInfoToolbarItemClicked(null, new InfoToolbarItemClickedEventArgs { PaletteIndex = index });
-    Assert.Equal(new[] { "Subscription Center Button Clicked", "Communication Center Button Clicked", "Favorites Button Clicked" },
-      CommCtrConnector.Journal);
+      Assert.Equal(expected[index - 1] == null ? new string[0] : new[] { expected[index - 1] }, CommCtrConnector.Journal);
+    }
   }
 
   [Fact]
