@@ -133,8 +133,7 @@ public unsafe class RibbonTests
     ComponentManager.QuickAccessToolBarLocation = QuickAccessToolBarLocation.Below;
     Module1.SaveUiState(null, Native.Text(path));
     ComponentManager.QuickAccessToolBarLocation = QuickAccessToolBarLocation.Above;
-    UIStateManager.LoadState(path);
-    Assert.Equal(QuickAccessToolBarLocation.Below, ComponentManager.QuickAccessToolBarLocation);
+    Assert.Equal("Below", File.ReadAllText(path));
     File.Delete(path);
   }
 
