@@ -217,6 +217,12 @@ internal partial class Module1
 		return icon;
 	}
 
+	// DuplicateIcon hands back the same handle here, so there is no copy to destroy
+	unsafe internal static int DestroyIcon(HICON__* icon)
+	{
+		return 1;
+	}
+
 	internal static void _cexit()
 	{
 	}

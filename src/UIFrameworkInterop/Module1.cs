@@ -237,6 +237,11 @@ internal partial class Module1
 	// Returns the native handle of the main window
 	internal unsafe static WindowHandleNative* GetMainWindowHandle(AMainWindowWrapper* self)
 	{
+		if (UIFramework.MainWindow.getMainWnd() == null)
+		{
+			return null;
+		}
+
 		System.IntPtr mainWindowHWND = UIFramework.MainWindow.getMainWnd().GetMainWindowHWND();
 		return (WindowHandleNative*)mainWindowHWND.ToPointer();
 	}

@@ -39,8 +39,9 @@ internal partial class Module1
       }
       else
       {
-        stream = new FileStream(uri.ToString(), FileMode.Open);
+        stream = new FileStream(uri.IsFile ? uri.LocalPath : uri.ToString(), FileMode.Open);
       }
+      using Stream ownedStream = stream;
       HICON__* icon = null;
       if (uri.ToString().EndsWith(".ico"))
       {
@@ -50,10 +51,13 @@ internal partial class Module1
       }
       else
       {
-        System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap((System.Drawing.Image) new System.Drawing.Bitmap(stream), 16, 16);
+        System.Drawing.Bitmap source = new System.Drawing.Bitmap(stream);
+        System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap((System.Drawing.Image) source, 16, 16);
         IntPtr hicon = bitmap.GetHicon();
         icon = Module1.DuplicateIcon(null, (HICON__*) hicon.ToPointer());
+        Module1.DestroyIcon((HICON__*) hicon.ToPointer());
         bitmap.Dispose();
+        source.Dispose();
       }
       return icon;
     }
