@@ -1,3 +1,5 @@
+// The DLL's own entries (quick access icon, themes, UI state, command search, journal playback) and its load, unload
+// and exit-list support
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;

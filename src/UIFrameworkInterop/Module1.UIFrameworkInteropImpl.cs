@@ -1,4 +1,5 @@
 #define DEBUG
+// UIFrameworkInteropImpl: application menu, ribbon state, tool tips, InfoCenter journaling, shortcuts and quick access toolbar
 
 internal partial class Module1
 {

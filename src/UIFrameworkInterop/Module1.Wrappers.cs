@@ -1,3 +1,5 @@
+// Members of the native wrappers and command handlers: sign-in state, main window, ribbon commands, managed-object slots,
+// native memory blocks and the status bar
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
