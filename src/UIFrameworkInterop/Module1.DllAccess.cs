@@ -225,24 +225,24 @@ internal partial class Module1
 
   internal static unsafe void ClearManagerStateChangeHandler(ReceiverForManagerStateChange* e)
   {
-    Module1.asr = null;
+    Module1.managerStateChangeReceiver = null;
   }
 
   internal static unsafe void EnsureManagerStateChangeHandler()
   {
-    if (Module1.asr == null)
-      Module1.byd();
+    if (Module1.managerStateChangeReceiver == null)
+      Module1.CreateManagerStateChangeReceiver();
   }
 
   internal static unsafe void ClearHardwareAccelerationHandler(ReceiverForHardwareAccleerationOptionChange* e)
   {
-    Module1.asn = null;
+    Module1.hardwareAccelerationReceiver = null;
   }
 
   internal static unsafe void EnsureHardwareAccelerationHandler()
   {
-    if (Module1.asn == null)
-      Module1.byl();
+    if (Module1.hardwareAccelerationReceiver == null)
+      Module1.CreateHardwareAccelerationReceiver();
   }
 
   internal static unsafe AString* CopyAString(AString* e, string pString)

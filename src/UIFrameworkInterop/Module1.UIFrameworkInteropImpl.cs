@@ -32,15 +32,15 @@ internal partial class Module1
 	#endregion
 
 	#region ribbonControlAccessor
-	unsafe internal static void ResetAikCache(accessedBy_getARibbonControl* accessor)
+	unsafe internal static void ResetRibbonControlAccessor(accessedBy_getARibbonControl* accessor)
 	{
-		aik = null;
+		ribbonControlAccessor = null;
 	}
 
-	unsafe internal static void EnsureAikInitialized()
+	unsafe internal static void EnsureRibbonControlAccessor()
 	{
-		if (aik == null)
-			bon();
+		if (ribbonControlAccessor == null)
+			CreateRibbonControlAccessor();
 	}
 	#endregion
 
@@ -52,13 +52,13 @@ internal partial class Module1
 
 	unsafe internal static void ResetDocWorksharedObserverCache(namespace_getOnDocWorksharedObserver.accessedBy_getOnDocWorksharedObserver* accessor)
 	{
-		aib = null;
+		docWorksharedObserver = null;
 	}
 
 	unsafe internal static void EnsureDocWorksharedObserverCreated()
 	{
-		if (aib == null)
-			bow();
+		if (docWorksharedObserver == null)
+			CreateDocWorksharedObserver();
 	}
 	#endregion
 
@@ -225,26 +225,26 @@ internal partial class Module1
 	#region UpdateRibbon class
 	unsafe internal static void ResetRibbonCache(UpdateRibbon* self)
 	{
-		ahs = null;
+		updateRibbon = null;
 	}
 
 	unsafe internal static void EnsureRibbonCreated()
 	{
-		if (ahs == null)
-			bse();
+		if (updateRibbon == null)
+			CreateUpdateRibbon();
 	}
 	#endregion
 
 	#region UpdateRibbonDesignOptions class
 	unsafe internal static void ResetRibbonDesignOptions(UpdateRibbonDesignOptions* self)
 	{
-		aho = null;
+		updateRibbonDesignOptions = null;
 	}
 
 	unsafe internal static void EnsureRibbonDesignOptionsCreated()
 	{
-		if (aho == null)
-			bsm();
+		if (updateRibbonDesignOptions == null)
+			CreateUpdateRibbonDesignOptions();
 	}
 	#endregion
 
@@ -337,13 +337,13 @@ internal partial class Module1
 	#region enhancedTooltip
 	unsafe internal static void ResetEnhancedTooltipCache(accessedBy_getEnhancedTooltipWrapperAccessor* accessor)
 	{
-		any = null;
+		enhancedTooltipAccessor = null;
 	}
 
 	unsafe internal static void EnsureEnhancedTooltipCreated()
 	{
-		if (any == null)
-			bub();
+		if (enhancedTooltipAccessor == null)
+			CreateEnhancedTooltipAccessor();
 	}
 
 	unsafe internal static void ShowEnhancedTooltip(EnhancedTooltipWrapper* self, AString* str)

@@ -8,13 +8,13 @@ internal partial class Module1
 	internal unsafe static AdWebServicesUIWrapper* webServicesInstance;
 	internal unsafe static AMainWindowWrapper* mainWindowAccessor;
 	internal unsafe static CalculationsPanelWrapper* calculationsPanelAccessor;
-	internal unsafe static ARibbonControlWrapper* aik;
-	internal unsafe static OnDocWorksharedObserver* aib;
-	internal unsafe static UpdateRibbon* ahs;
-	internal unsafe static UpdateRibbonDesignOptions* aho;
-	internal unsafe static EnhancedTooltipWrapper* any;
-	internal unsafe static ReceiverForManagerStateChange* asr;
-	internal unsafe static ReceiverForHardwareAccleerationOptionChange* asn;
+	internal unsafe static ARibbonControlWrapper* ribbonControlAccessor;
+	internal unsafe static OnDocWorksharedObserver* docWorksharedObserver;
+	internal unsafe static UpdateRibbon* updateRibbon;
+	internal unsafe static UpdateRibbonDesignOptions* updateRibbonDesignOptions;
+	internal unsafe static EnhancedTooltipWrapper* enhancedTooltipAccessor;
+	internal unsafe static ReceiverForManagerStateChange* managerStateChangeReceiver;
+	internal unsafe static ReceiverForHardwareAccleerationOptionChange* hardwareAccelerationReceiver;
 
 	// Per-process part initialized, native part initialized, native part initialized by this module, default domain
 	internal static bool ayg;
@@ -164,7 +164,7 @@ internal partial class Module1
 		ResetWebServicesInstance(null);
 		ResetMainWindowAccessor(null);
 		ResetCalculationsPanelAccessor(null);
-		ResetAikCache(null);
+		ResetRibbonControlAccessor(null);
 		ResetDocWorksharedObserverCache(null);
 		ResetRibbonCache(null);
 		ResetRibbonDesignOptions(null);
@@ -188,39 +188,39 @@ internal partial class Module1
 		calculationsPanelAccessor = (CalculationsPanelWrapper*)@new((ulong)sizeof(CalculationsPanelWrapper));
 	}
 
-	unsafe internal static void bon()
+	unsafe internal static void CreateRibbonControlAccessor()
 	{
-		aik = (ARibbonControlWrapper*)@new((ulong)sizeof(ARibbonControlWrapper));
+		ribbonControlAccessor = (ARibbonControlWrapper*)@new((ulong)sizeof(ARibbonControlWrapper));
 	}
 
-	unsafe internal static void bow()
+	unsafe internal static void CreateDocWorksharedObserver()
 	{
-		aib = (OnDocWorksharedObserver*)@new((ulong)sizeof(OnDocWorksharedObserver));
+		docWorksharedObserver = (OnDocWorksharedObserver*)@new((ulong)sizeof(OnDocWorksharedObserver));
 	}
 
-	unsafe internal static void bse()
+	unsafe internal static void CreateUpdateRibbon()
 	{
-		ahs = (UpdateRibbon*)@new((ulong)sizeof(UpdateRibbon));
+		updateRibbon = (UpdateRibbon*)@new((ulong)sizeof(UpdateRibbon));
 	}
 
-	unsafe internal static void bsm()
+	unsafe internal static void CreateUpdateRibbonDesignOptions()
 	{
-		aho = (UpdateRibbonDesignOptions*)@new((ulong)sizeof(UpdateRibbonDesignOptions));
+		updateRibbonDesignOptions = (UpdateRibbonDesignOptions*)@new((ulong)sizeof(UpdateRibbonDesignOptions));
 	}
 
-	unsafe internal static void bub()
+	unsafe internal static void CreateEnhancedTooltipAccessor()
 	{
-		any = (EnhancedTooltipWrapper*)@new((ulong)sizeof(EnhancedTooltipWrapper));
+		enhancedTooltipAccessor = (EnhancedTooltipWrapper*)@new((ulong)sizeof(EnhancedTooltipWrapper));
 	}
 
-	unsafe internal static void byd()
+	unsafe internal static void CreateManagerStateChangeReceiver()
 	{
-		asr = (ReceiverForManagerStateChange*)@new((ulong)sizeof(ReceiverForManagerStateChange));
+		managerStateChangeReceiver = (ReceiverForManagerStateChange*)@new((ulong)sizeof(ReceiverForManagerStateChange));
 	}
 
-	unsafe internal static void byl()
+	unsafe internal static void CreateHardwareAccelerationReceiver()
 	{
-		asn = (ReceiverForHardwareAccleerationOptionChange*)@new((ulong)sizeof(ReceiverForHardwareAccleerationOptionChange));
+		hardwareAccelerationReceiver = (ReceiverForHardwareAccleerationOptionChange*)@new((ulong)sizeof(ReceiverForHardwareAccleerationOptionChange));
 	}
 
 	// The 16 bytes of a native GUID as a managed Guid

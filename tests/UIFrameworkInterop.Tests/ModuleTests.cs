@@ -42,13 +42,13 @@ public unsafe class ModuleTests
       (Module1.EnsureWebServicesInstance, () => Module1.ResetWebServicesInstance(null), () => (IntPtr)Module1.webServicesInstance),
       (Module1.EnsureMainWindow, () => Module1.ResetMainWindowAccessor(null), () => (IntPtr)Module1.mainWindowAccessor),
       (Module1.EnsureCalculationsPanel, () => Module1.ResetCalculationsPanelAccessor(null), () => (IntPtr)Module1.calculationsPanelAccessor),
-      (Module1.EnsureAikInitialized, () => Module1.ResetAikCache(null), () => (IntPtr)Module1.aik),
-      (Module1.EnsureDocWorksharedObserverCreated, () => Module1.ResetDocWorksharedObserverCache(null), () => (IntPtr)Module1.aib),
-      (Module1.EnsureRibbonCreated, () => Module1.ResetRibbonCache(null), () => (IntPtr)Module1.ahs),
-      (Module1.EnsureRibbonDesignOptionsCreated, () => Module1.ResetRibbonDesignOptions(null), () => (IntPtr)Module1.aho),
-      (Module1.EnsureEnhancedTooltipCreated, () => Module1.ResetEnhancedTooltipCache(null), () => (IntPtr)Module1.any),
-      (Module1.EnsureManagerStateChangeHandler, () => Module1.ClearManagerStateChangeHandler(null), () => (IntPtr)Module1.asr),
-      (Module1.EnsureHardwareAccelerationHandler, () => Module1.ClearHardwareAccelerationHandler(null), () => (IntPtr)Module1.asn),
+      (Module1.EnsureRibbonControlAccessor, () => Module1.ResetRibbonControlAccessor(null), () => (IntPtr)Module1.ribbonControlAccessor),
+      (Module1.EnsureDocWorksharedObserverCreated, () => Module1.ResetDocWorksharedObserverCache(null), () => (IntPtr)Module1.docWorksharedObserver),
+      (Module1.EnsureRibbonCreated, () => Module1.ResetRibbonCache(null), () => (IntPtr)Module1.updateRibbon),
+      (Module1.EnsureRibbonDesignOptionsCreated, () => Module1.ResetRibbonDesignOptions(null), () => (IntPtr)Module1.updateRibbonDesignOptions),
+      (Module1.EnsureEnhancedTooltipCreated, () => Module1.ResetEnhancedTooltipCache(null), () => (IntPtr)Module1.enhancedTooltipAccessor),
+      (Module1.EnsureManagerStateChangeHandler, () => Module1.ClearManagerStateChangeHandler(null), () => (IntPtr)Module1.managerStateChangeReceiver),
+      (Module1.EnsureHardwareAccelerationHandler, () => Module1.ClearHardwareAccelerationHandler(null), () => (IntPtr)Module1.hardwareAccelerationReceiver),
     };
     foreach (var (ensure, reset, get) in singletons)
     {
@@ -86,7 +86,7 @@ public unsafe class ModuleTests
     for (int i = 0; i < 40; i++)
       Module1._atexit_m(&LaterExit);
     var probe = (Probe)AppDomain.CurrentDomain.GetData("probe");
-    AppDomain.CurrentDomain.DomainUnload += (sender, e) => probe.Result = $"ribbon reset: {Module1.ahs == null}, " +
+    AppDomain.CurrentDomain.DomainUnload += (sender, e) => probe.Result = $"ribbon reset: {Module1.updateRibbon == null}, " +
       $"new start needed: {Module1.IsNativeStartupComplete()}, lock held: {Module1.HasLockObject()}, exit order: {exitOrder}";
   }
 
