@@ -10,7 +10,7 @@ internal class ManagementClientHelper : IDisposable
   public unsafe ManagementClientHelper(int nFolderIndex, GUIDvalue* parentGuid)
   {
     this.m_nFolderIndex = nFolderIndex;
-    System.Guid guid1 = Module1.bfi(Module1.GetGuidValue(parentGuid));
+    System.Guid guid1 = Module1.ToManagedGuid(Module1.GetGuidValue(parentGuid));
     this.m_parentGuid = guid1;
     Module1.CollaborateShellFolderUtils_referenceFolder(this.m_nFolderIndex);
   }

@@ -220,7 +220,7 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool ReplayJournalEntry(DLLAccess_UIFrameworkInteropImpl* e, JournalFileArchive* jfa, AString* journalStr)
   {
-    return Module1.bup(jfa, journalStr);
+    return Module1.PlayBackJournalEntry(jfa, journalStr);
   }
 
   internal static unsafe void ClearManagerStateChangeHandler(ReceiverForManagerStateChange* e)
@@ -347,7 +347,7 @@ internal partial class Module1
   internal static bool IsNativeStartupComplete()
   {
     int result;
-    if (Module1.cbi() && !Module1.ayg || Module1.cbj() && !Module1.aym && Module1.__scrt_current_native_startup_state == default(__scrt_native_startup_state))
+    if (Module1.HasPerProcessInitializers() && !Module1.InitializedPerProcess || Module1.HasNativeInitializers() && !Module1.InitializedNative && Module1.__scrt_current_native_startup_state == default(__scrt_native_startup_state))
       result = 1;
     else
       result = 0;
@@ -357,49 +357,49 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool IsModuleLoaded()
   {
-    return Module1.aye;
+    return Module1.IsDefaultDomain;
   }
 
   internal static void ResetInitState()
   {
-    Module1.FlagCounter = 0;
+    Module1.Initialized = 0;
   }
 
   internal static void ResetExitGuard()
   {
-    Module1.ExitCodeValue = 0;
+    Module1.Uninitialized = 0;
   }
 
   internal static void ClearExitFlag()
   {
-    Module1.IsInitialized = false;
+    Module1.ExitFlag = false;
   }
 
   internal static void ResetLanguageProgress()
   {
-    Module1.ProgressTertiary = Progress.cie;
+    Module1.LanguageProgress = Progress.cie;
   }
 
   internal static void ResetModuleProgress()
   {
-    Module1.ProgressPrimary = Progress.cie;
+    Module1.ModuleProgress = Progress.cie;
   }
 
   internal static void ResetRegistrationProgress()
   {
-    Module1.ProgressQuaternary = Progress.cie;
+    Module1.RegistrationProgress = Progress.cie;
   }
 
   internal static void ResetUnloadProgress()
   {
-    Module1.ProgressSecondary = Progress.cie;
+    Module1.UnloadProgress = Progress.cie;
   }
 
   [SecuritySafeCritical]
   internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* e)
   {
     Module1.SetErrorMessage((ErrorMessageSlot*) e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-    Module1.cbm();
+    Module1.MarkDefaultDomainInitialized();
   }
 
   [SecurityCritical]
@@ -420,14 +420,14 @@ internal partial class Module1
   internal static unsafe int RunExitCallbacks(void* cookie)
   {
     Module1._exit_callback();
-    Module1.ayg = false;
-    if (Module1.ayj)
+    Module1.InitializedPerProcess = false;
+    if (Module1.InitializedNativeByModule)
     {
       Module1._cexit();
       Module1.__scrt_current_native_startup_state = default(__scrt_native_startup_state);
-      Module1.ayj = false;
+      Module1.InitializedNativeByModule = false;
     }
-    Module1.aym = false;
+    Module1.InitializedNative = false;
     return 0;
   }
 
@@ -436,13 +436,13 @@ internal partial class Module1
   [SecurityCritical]
   internal static void OnDomainUnload(object sender, EventArgs args)
   {
-    if (Module1.FlagCounter == 0 || Interlocked.Exchange(ref Module1.ExitCodeValue, 1) != 0)
+    if (Module1.Initialized == 0 || Interlocked.Exchange(ref Module1.Uninitialized, 1) != 0)
       return;
-    int remaining = Interlocked.Decrement(ref Module1.ayh);
+    int remaining = Interlocked.Decrement(ref Module1.DomainCount);
     bool isLast = remaining == 0;
     Module1.RunAppExitCallback();
     if (isLast)
-      Module1.ccd();
+      Module1.UninitializeDefaultDomain();
   }
 
   [SecurityCritical]
@@ -452,12 +452,12 @@ internal partial class Module1
   {
     try
     {
-      int remaining = Interlocked.Decrement(ref Module1.ayh);
+      int remaining = Interlocked.Decrement(ref Module1.DomainCount);
       bool isLast = remaining == 0;
       Module1.RunAppExitCallback();
       if (!isLast)
         return;
-      Module1.ccd();
+      Module1.UninitializeDefaultDomain();
     }
     catch (Exception ex)
     {
@@ -498,10 +498,10 @@ internal partial class Module1
       }
       finally
       {
-        Interlocked.Increment(ref Module1.ayh);
+        Interlocked.Increment(ref Module1.DomainCount);
         flag = true;
       }
-      Module1.cca(e);
+      Module1.InitializeLanguageSupport(e);
     }
     catch (Exception ex)
     {
@@ -554,8 +554,8 @@ internal partial class Module1
   [DebuggerStepThrough]
   internal static unsafe ValueType GetStoredValue()
   {
-    if (Module1.PendingPointer != null)
-      return (ValueType) GCHandle.FromIntPtr(new IntPtr(Module1.PendingPointer));
+    if (Module1.LockObjectHandle != null)
+      return (ValueType) GCHandle.FromIntPtr(new IntPtr(Module1.LockObjectHandle));
     return (ValueType) null;
   }
 
@@ -563,8 +563,8 @@ internal partial class Module1
   [DebuggerStepThrough]
   internal static unsafe void SetStoredValue(object value)
   {
-    Module1.PendingPointer = null;
-    Module1.ccp(value);
+    Module1.LockObjectHandle = null;
+    Module1.StoreLockObject(value);
   }
 
   [DebuggerStepThrough]
@@ -573,7 +573,7 @@ internal partial class Module1
   internal static bool HasLockObject()
   {
     int result;
-    if (Module1.ccq() == null)
+    if (Module1.GetLockObject() == null)
       result = 0;
     else
       result = 1;
@@ -587,33 +587,33 @@ internal partial class Module1
     if (!Module1.HasLockObject())
     {
       Module1.SetStoredValue(new object());
-      Module1.PendingCount = 0;
+      Module1.LockDepth = 0;
     }
-    Module1.PendingCount = Module1.PendingCount + 1;
+    Module1.LockDepth = Module1.LockDepth + 1;
   }
 
   [DebuggerStepThrough]
   [SecurityCritical]
   internal static void DecrementLockDepth()
   {
-    Module1.PendingCount = Module1.PendingCount + -1;
-    if (Module1.PendingCount != 0)
+    Module1.LockDepth = Module1.LockDepth + -1;
+    if (Module1.LockDepth != 0)
       return;
-    Module1.ccr();
+    Module1.FreeLockObject();
   }
 
   [SecurityCritical]
   [DebuggerStepThrough]
   internal static void ExitLock()
   {
-    Monitor.Exit(Module1.ccq());
+    Monitor.Exit(Module1.GetLockObject());
   }
 
   [DebuggerStepThrough]
   [SecurityCritical]
   internal static void EnterLock()
   {
-    Monitor.Enter(Module1.ccq());
+    Monitor.Enter(Module1.GetLockObject());
   }
 
   [SecurityCritical]
@@ -668,9 +668,9 @@ internal partial class Module1
     int result = 0;
     if (Module1.AcquireLockObject() == flag)
     {
-      Module1.ayy = (delegate*<void>*) EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
-      Module1.azc = Module1.ayy;
-      Module1.ayz = 32UL;
+      Module1.__onexitbegin_m = (delegate*<void>*) EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
+      Module1.__onexitend_m = Module1.__onexitbegin_m;
+      Module1.__exit_list_size_m = 32UL;
       result = 1;
     }
     return result;

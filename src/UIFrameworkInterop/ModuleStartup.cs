@@ -16,27 +16,25 @@ internal partial class Module1
 	internal unsafe static ReceiverForManagerStateChange* managerStateChangeReceiver;
 	internal unsafe static ReceiverForHardwareAccleerationOptionChange* hardwareAccelerationReceiver;
 
-	// Per-process part initialized, native part initialized, native part initialized by this module, default domain
-	internal static bool ayg;
-	internal static bool aym;
-	internal static bool ayj;
-	internal static bool aye;
-	internal static bool IsInitialized;
-	// Number of domains using the module
-	internal static int ayh;
-	internal static int FlagCounter;
-	internal static int ExitCodeValue;
-	internal static Progress ProgressPrimary;
-	internal static Progress ProgressSecondary;
-	internal static Progress ProgressTertiary;
-	internal static Progress ProgressQuaternary;
+	internal static bool InitializedPerProcess;
+	internal static bool InitializedNative;
+	internal static bool InitializedNativeByModule;
+	internal static bool IsDefaultDomain;
+	internal static bool ExitFlag;
+	internal static int DomainCount;
+	internal static int Initialized;
+	internal static int Uninitialized;
+	internal static Progress ModuleProgress;
+	internal static Progress UnloadProgress;
+	internal static Progress LanguageProgress;
+	internal static Progress RegistrationProgress;
 	// GCHandle of the exit lock object, and its reference count
-	internal unsafe static void* PendingPointer;
-	internal static int PendingCount;
+	internal unsafe static void* LockObjectHandle;
+	internal static int LockDepth;
 	// Module exit list: begin, end and capacity in entries
-	internal unsafe static void* ayy;
-	internal unsafe static void* azc;
-	internal static ulong ayz;
+	internal unsafe static void* __onexitbegin_m;
+	internal unsafe static void* __onexitend_m;
+	internal static ulong __exit_list_size_m;
 	internal unsafe static void* __onexitbegin_app_domain;
 	internal unsafe static void* __onexitend_app_domain;
 	internal static ulong __exit_list_size_app_domain;
@@ -65,72 +63,72 @@ internal partial class Module1
 		}
 	}
 
-	unsafe internal static void cca(LanguageSupport* e)
+	unsafe internal static void InitializeLanguageSupport(LanguageSupport* e)
 	{
-		aye = AppDomain.CurrentDomain.IsDefaultAppDomain();
+		IsDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
 		InitializeDefaultAppDomain(e);
 		_initatexit_m();
 		_initatexit_app_domain();
 		RegisterExitHandler();
 		RegisterUnloadEvents(e);
-		FlagCounter = 1;
+		Initialized = 1;
 	}
 
-	internal static void cbm()
+	internal static void MarkDefaultDomainInitialized()
 	{
-		ayg = true;
-		aym = true;
-		ayj = true;
+		InitializedPerProcess = true;
+		InitializedNative = true;
+		InitializedNativeByModule = true;
 		__scrt_current_native_startup_state = __scrt_native_startup_state.initialized;
 	}
 
-	internal static bool cbi()
+	internal static bool HasPerProcessInitializers()
 	{
 		return true;
 	}
 
-	internal static bool cbj()
+	internal static bool HasNativeInitializers()
 	{
 		return true;
 	}
 
-	unsafe internal static void ccd()
+	unsafe internal static void UninitializeDefaultDomain()
 	{
 		RunExitCallbacks(null);
 	}
 
-	unsafe internal static void ccp(object value)
+	unsafe internal static void StoreLockObject(object value)
 	{
-		PendingPointer = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+		LockObjectHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
 
-	unsafe internal static object ccq()
+	unsafe internal static object GetLockObject()
 	{
-		if (PendingPointer == null)
+		if (LockObjectHandle == null)
 			return null;
-		return GCHandle.FromIntPtr(new IntPtr(PendingPointer)).Target;
+		return GCHandle.FromIntPtr(new IntPtr(LockObjectHandle)).Target;
 	}
 
-	unsafe internal static void ccr()
+	unsafe internal static void FreeLockObject()
 	{
-		GCHandle.FromIntPtr(new IntPtr(PendingPointer)).Free();
-		PendingPointer = null;
+		GCHandle.FromIntPtr(new IntPtr(LockObjectHandle)).Free();
+		LockObjectHandle = null;
 	}
 
 	// Appends f to the module exit list, growing it when full
 	unsafe internal static int _atexit_m(delegate*<void> f)
 	{
-		if (ayy == null)
+		if (__onexitbegin_m == null)
 			return -1;
-		ulong count = (ulong)((void**)azc - (void**)ayy);
-		if (count == ayz)
+		ulong count = (ulong)((void**)__onexitend_m - (void**)__onexitbegin_m);
+		if (count == __exit_list_size_m)
 		{
-			ayz *= 2;
-			ayy = Marshal.ReAllocHGlobal(new IntPtr(ayy), new IntPtr((long)(ayz * (ulong)sizeof(void*)))).ToPointer();
-			azc = (void**)ayy + count;
+			__exit_list_size_m *= 2;
+			__onexitbegin_m = Marshal.ReAllocHGlobal(new IntPtr(__onexitbegin_m), new IntPtr((long)(__exit_list_size_m * (ulong)sizeof(void*)))).ToPointer();
+			__onexitend_m = (void**)__onexitbegin_m + count;
 		}
-		*(void**)azc = (void*)f;
-		azc = (void**)azc + 1;
+		*(void**)__onexitend_m = (void*)f;
+		__onexitend_m = (void**)__onexitend_m + 1;
 		return 0;
 	}
 
@@ -148,7 +146,7 @@ internal partial class Module1
 
 	unsafe internal static void _exit_callback()
 	{
-		RunExitList(ref ayy, ref azc);
+		RunExitList(ref __onexitbegin_m, ref __onexitend_m);
 		ReleaseLockDepth();
 	}
 
@@ -224,13 +222,13 @@ internal partial class Module1
 	}
 
 	// The 16 bytes of a native GUID as a managed Guid
-	unsafe internal static System.Guid bfi(void* guid)
+	unsafe internal static System.Guid ToManagedGuid(void* guid)
 	{
 		return *(System.Guid*)guid;
 	}
 
 	// Plays back a journal entry; an empty entry is not played
-	unsafe internal static bool bup(JournalFileArchive* jfa, AString* journalStr)
+	unsafe internal static bool PlayBackJournalEntry(JournalFileArchive* jfa, AString* journalStr)
 	{
 		if (cet(journalStr))
 			return false;

@@ -14,7 +14,7 @@ public unsafe class ModuleTests
   [Fact]
   public void FirstUseStartsTheModule()
   {
-    Assert.Equal(32UL, Module1.ayz);
+    Assert.Equal(32UL, Module1.__exit_list_size_m);
     Assert.True(Module1.HasLockObject());
     Assert.False(Module1.IsNativeStartupComplete());
     Assert.Equal(AppDomain.CurrentDomain.IsDefaultAppDomain(), Module1.IsModuleLoaded());
