@@ -17,24 +17,24 @@ internal partial class Module1
 		return buffer != null ? buffer : EmptyStringBuffer;
 	}
 
-	unsafe internal static bool cet(AString* str)
+	unsafe internal static bool IsEmptyString(AString* str)
 	{
 		return *GetStringBuffer(str) == '\0';
 	}
 
-	unsafe internal static void bfu(ATL.NativeHandle* str, string value)
+	unsafe internal static void SetString(ATL.NativeHandle* str, string value)
 	{
 		*(IntPtr*)str = Marshal.StringToHGlobalUni(value);
 	}
 
-	unsafe internal static void cah(AString* str, AString* source)
+	unsafe internal static void AssignString(AString* str, AString* source)
 	{
 		IntPtr old = *(IntPtr*)str;
 		*(IntPtr*)str = Marshal.StringToHGlobalUni(new string(GetStringBuffer(source)));
 		Marshal.FreeHGlobal(old);
 	}
 
-	unsafe internal static void ceq(AString* str)
+	unsafe internal static void DestroyString(AString* str)
 	{
 		Marshal.FreeHGlobal(*(IntPtr*)str);
 		*(long*)str = 0L;
@@ -46,22 +46,22 @@ internal partial class Module1
 		return guid;
 	}
 
-	unsafe internal static void cgk(GUIDvalue* guid, GUIDvalue* source)
+	unsafe internal static void AssignGuid(GUIDvalue* guid, GUIDvalue* source)
 	{
 		*(System.Guid*)guid = *(System.Guid*)source;
 	}
 
-	unsafe internal static void cgf(ATL.NativeHandle* handle, ATL.NativeHandle* source)
+	unsafe internal static void AssignNativeHandle(ATL.NativeHandle* handle, ATL.NativeHandle* source)
 	{
 		*(long*)handle = *(long*)source;
 	}
 
-	unsafe internal static void cgg(ATL.NativeHandle* handle)
+	unsafe internal static void DestroyNativeHandle(ATL.NativeHandle* handle)
 	{
 		*(long*)handle = 0L;
 	}
 
-	unsafe internal static void chc(ResourceId* id)
+	unsafe internal static void DestroyResourceId(ResourceId* id)
 	{
 		*(System.Guid*)id = System.Guid.Empty;
 	}
@@ -69,13 +69,13 @@ internal partial class Module1
 	// Revit base-class destructors: none of their native state exists here
 	unsafe internal static void DestroyCommandHandler(ACommandHandler* self) { }
 	unsafe internal static void ReleaseToolTipContentProvider(AToolTipContentProviderBase* self) { }
-	unsafe internal static void ckc(ElemGridToolTipContentProviderBase* self) { }
-	unsafe internal static void chx(JournalDataAttribute* self) { }
-	unsafe internal static void bta(NativeRecord19* self) { }
-	unsafe internal static void bsx(NativeRecord20* self) { }
+	unsafe internal static void ReleaseElemGridToolTipContentProviderBase(ElemGridToolTipContentProviderBase* self) { }
+	unsafe internal static void ReleaseJournalDataAttribute(JournalDataAttribute* self) { }
+	unsafe internal static void ReleaseOnDocWorksharedObserverBase(OnDocWorksharedObserverBase* self) { }
+	unsafe internal static void ReleaseUIUpdateObserverBase(UIUpdateObserverBase* self) { }
 	unsafe internal static void ReleaseSingleton(Singleton* self) { }
 	unsafe internal static void ReleasePropertyGridCreator(IPropertyGridCreator* self) { }
-	unsafe internal static void cln(JournalMgrBase.Mute* self) { }
+	unsafe internal static void ReleaseMute(JournalMgrBase.Mute* self) { }
 	unsafe internal static void DestroyStdIteratorTag(StdIteratorTag* self) { }
 	unsafe internal static void ReleaseStdNodeHandle(StdNodeHandle* self) { }
 
@@ -87,12 +87,12 @@ internal partial class Module1
 	}
 
 	// The native quick access toolbar base's answers when the ribbon library has no items
-	unsafe internal static int clr(QuickAccessToolbarWrapperBase* self)
+	unsafe internal static int GetBaseQuickAccessToolbarItemCount(QuickAccessToolbarWrapperBase* self)
 	{
 		return 0;
 	}
 
-	unsafe internal static bool clq(QuickAccessToolbarWrapperBase* self, int index)
+	unsafe internal static bool IsBaseQuickAccessToolbarItemVisible(QuickAccessToolbarWrapperBase* self, int index)
 	{
 		return false;
 	}
@@ -148,17 +148,17 @@ internal partial class Module1
 	internal static int UiLayoutRefreshCount;
 	internal static string AppliedThemeDictionary;
 
-	unsafe internal static void bwe(WindowHandleNative* hParent)
+	unsafe internal static void ShowShortcutDialog(WindowHandleNative* hParent)
 	{
 		ShortcutDialogParent = hParent;
 	}
 
-	internal static void bxl()
+	internal static void RefreshLayout()
 	{
 		UiLayoutRefreshCount++;
 	}
 
-	internal static void bxn(string dictionaryName)
+	internal static void ApplyThemeDictionary(string dictionaryName)
 	{
 		AppliedThemeDictionary = dictionaryName;
 	}

@@ -10,12 +10,12 @@ internal struct AString
   [SpecialName]
   public unsafe static void Assign(AString* A_0, AString* A_1)
   {
-    Module1.cah(A_0, A_1);
+    Module1.AssignString(A_0, A_1);
   }
 
   [SpecialName]
   public unsafe static void Destroy(AString* A_0)
   {
-    Module1.ceq(A_0);
+    Module1.DestroyString(A_0);
   }
 }

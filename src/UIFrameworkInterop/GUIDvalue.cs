@@ -11,6 +11,6 @@ internal struct GUIDvalue
   [SpecialName]
   public unsafe static void Assign(GUIDvalue* A_0, GUIDvalue* A_1)
   {
-    Module1.cgk(A_0, A_1);
+    Module1.AssignGuid(A_0, A_1);
   }
 }

@@ -156,7 +156,7 @@ internal partial class Module1
     Module1.ApplyToolBarTheme(ToolBarThemes.DarkQuickAccessToolBar, 4283519313U);
     Module1.ApplyToolBarTheme(ToolBarThemes.DarkQuickAccessToolBarWithMenuBar, 4283519313U);
     Module1.ApplyToolBarTheme(ToolBarThemes.DynamicDarkQuickAccessToolBar, 4283519313U);
-    Module1.bxn("ContextualTabThemeDictionary");
+    Module1.ApplyThemeDictionary("ContextualTabThemeDictionary");
   }
 
   internal static unsafe void NotifyLineStyleEnabledChanged(DLLAccess_UIFrameworkInteropImpl* e)
@@ -171,7 +171,7 @@ internal partial class Module1
 
   internal static unsafe void RefreshUiLayout(DLLAccess_UIFrameworkInteropImpl* e)
   {
-    Module1.bxl();
+    Module1.RefreshLayout();
   }
 
   internal static unsafe void LoadUiStateEntry(DLLAccess_UIFrameworkInteropImpl* e, AString* strStateFile)
@@ -187,7 +187,7 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static unsafe bool FindCommandControl(DLLAccess_UIFrameworkInteropImpl* e, AString* id)
   {
-    if (Module1.cet(id))
+    if (Module1.IsEmptyString(id))
       return false;
     string stringId = new string(Module1.GetStringBuffer(id));
     UIFramework.RevitApplicationMenu.InitializeMenu();
@@ -252,7 +252,7 @@ internal partial class Module1
     try
     {
       if (e != null)
-        Module1.bfu((NativeHandle*) e, pString);
+        Module1.SetString((NativeHandle*) e, pString);
       flag = true;
     }
     finally

@@ -47,7 +47,7 @@ internal partial class Module1
 	#region featuresExposed
 	unsafe internal static void ReleaseDocWorksharedObserver(OnDocWorksharedObserver* self)
 	{
-		bta((NativeRecord19*)self);
+		ReleaseOnDocWorksharedObserverBase((OnDocWorksharedObserverBase*)self);
 	}
 
 	unsafe internal static void ResetDocWorksharedObserverCache(namespace_getOnDocWorksharedObserver.accessedBy_getOnDocWorksharedObserver* accessor)
@@ -65,7 +65,7 @@ internal partial class Module1
 	#region UIUpdateObserver
 	unsafe internal static void ReleaseUiUpdateObserver(UIUpdateObserver* self)
 	{
-		bsx((NativeRecord20*)self);
+		ReleaseUIUpdateObserverBase((UIUpdateObserverBase*)self);
 	}
 	#endregion
 
@@ -184,7 +184,7 @@ internal partial class Module1
 	#region Masterfile
 	unsafe internal static void ReleaseForceRibbonMasterFile(ForceRibbonMasterFile* self)
 	{
-		chx((JournalDataAttribute*)self);
+		ReleaseJournalDataAttribute((JournalDataAttribute*)self);
 	}
 
 	#endregion // Masterfile
@@ -330,7 +330,7 @@ internal partial class Module1
 
 	unsafe internal static void ReleaseElemGridToolTipProvider(ElemGridToolTipContentProvider* self)
 	{
-		ckc((ElemGridToolTipContentProviderBase*)self);
+		ReleaseElemGridToolTipContentProviderBase((ElemGridToolTipContentProviderBase*)self);
 	}
 	#endregion // toolTip
 
@@ -838,7 +838,7 @@ internal partial class Module1
 	#region shortcuts
 	unsafe internal static void ShowShortcutDialogWithParent(DLLAccess_UIFrameworkInteropImpl* self, WindowHandleNative* hParent)
 	{
-		bwe(hParent);
+		ShowShortcutDialog(hParent);
 	}
 
 	#region ShortcutDialogHandler
@@ -868,12 +868,12 @@ internal partial class Module1
 	#endregion
 
 	#region QuickAccessToolbarWrapper class
-	unsafe internal static void FreeJournalMuteHandle(NativeRecord08* self)
+	unsafe internal static void FreeJournalMuteHandle(JournalMuteHandle* self)
 	{
 		JournalMgrBase.Mute* mute = (JournalMgrBase.Mute*)(*(long*)self);
 		if (mute != null)
 		{
-			cln(mute);
+			ReleaseMute(mute);
 			delete((void*)mute, (ulong)4);
 		}
 		*(long*)self = 0L;
@@ -900,7 +900,7 @@ internal partial class Module1
 		{
 			return items.Count;
 		}
-		return clr((QuickAccessToolbarWrapperBase*)self);
+		return GetBaseQuickAccessToolbarItemCount((QuickAccessToolbarWrapperBase*)self);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -912,7 +912,7 @@ internal partial class Module1
 		{
 			return items[index].IsVisible;
 		}
-		return clq((QuickAccessToolbarWrapperBase*)self, index);
+		return IsBaseQuickAccessToolbarItemVisible((QuickAccessToolbarWrapperBase*)self, index);
 	}
 
 	unsafe internal static void ClearQatCustomizeItems(QuickAccessToolbarWrapper* self)

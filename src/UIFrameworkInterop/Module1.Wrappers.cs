@@ -104,21 +104,21 @@ internal partial class Module1
 	}
 
 	// Frees a 2-byte block and clears the pointer
-	internal unsafe static void ReleaseSmallHandleBlock(NativeRecord13* self)
+	internal unsafe static void ReleaseSmallHandleBlock(SmallHandleBlock* self)
 	{
 		delete(*(void**)self, 2uL);
 		*(long*)self = 0L;
 	}
 
 	// Frees a 32-byte block and clears the pointer
-	internal unsafe static void ReleaseLargeHandleBlock(NativeRecord06* self)
+	internal unsafe static void ReleaseLargeHandleBlock(LargeHandleBlock* self)
 	{
 		delete(*(void**)self, 32uL);
 		*(long*)self = 0L;
 	}
 
 	// Destroys the owned NarrowString and clears the pointer
-	internal unsafe static void ReleaseNarrowStringHandle(NativeRecord09* self)
+	internal unsafe static void ReleaseNarrowStringHandle(NarrowStringHandle* self)
 	{
 		NarrowString* value = *(NarrowString**)self;
 		if (value != null)
@@ -130,7 +130,7 @@ internal partial class Module1
 	}
 
 	// Destroys the owned NarrowString and optionally frees the holder itself
-	internal unsafe static void* ReleaseNarrowStringHandleAndFree(NativeRecord09* self, uint flags)
+	internal unsafe static void* ReleaseNarrowStringHandleAndFree(NarrowStringHandle* self, uint flags)
 	{
 		NarrowString* value = *(NarrowString**)self;
 		if (value != null)

@@ -230,7 +230,7 @@ internal partial class Module1
 	// Plays back a journal entry; an empty entry is not played
 	unsafe internal static bool PlayBackJournalEntry(JournalFileArchive* jfa, AString* journalStr)
 	{
-		if (cet(journalStr))
+		if (IsEmptyString(journalStr))
 			return false;
 		UIFramework.JournalRibbonEvent.playBack(new string(GetStringBuffer(journalStr)));
 		return true;

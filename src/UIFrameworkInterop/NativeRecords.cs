@@ -101,42 +101,28 @@ namespace d
 
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct NativeRecord06
+internal struct LargeHandleBlock
 {
   private long value;
 }
 
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct NativeRecord08
+internal struct JournalMuteHandle
 {
   private long value;
 }
 
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct NativeRecord09
+internal struct NarrowStringHandle
 {
   private long value;
 }
 
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct NativeRecord13
-{
-  private long value;
-}
-
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct NativeRecord19
-{
-  private long value;
-}
-
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct NativeRecord20
+internal struct SmallHandleBlock
 {
   private long value;
 }

@@ -124,6 +124,20 @@ internal struct UIUpdateObserver
 
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 8)]
+internal struct OnDocWorksharedObserverBase
+{
+  private long value;
+}
+
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+internal struct UIUpdateObserverBase
+{
+  private long value;
+}
+
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 8)]
 internal struct ReceiverForManagerStateChange
 {
   private long value;

@@ -10,6 +10,6 @@ internal struct ResourceId
   [SpecialName]
   public unsafe static void Destroy(ResourceId* A_0)
   {
-    Module1.chc(A_0);
+    Module1.DestroyResourceId(A_0);
   }
 }

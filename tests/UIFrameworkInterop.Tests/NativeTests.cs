@@ -121,27 +121,27 @@ public unsafe class NativeTests
   public void HeldBlocksAreFreedAndTheirHoldersCleared()
   {
     long small = (long)Module1.@new(2), large = (long)Module1.@new(32);
-    Module1.ReleaseSmallHandleBlock((NativeRecord13*)&small);
+    Module1.ReleaseSmallHandleBlock((SmallHandleBlock*)&small);
     Assert.Equal(0L, small);
-    Module1.ReleaseLargeHandleBlock((NativeRecord06*)&large);
+    Module1.ReleaseLargeHandleBlock((LargeHandleBlock*)&large);
     Assert.Equal(0L, large);
 
     long mute = (long)Native.New<JournalMgrBase.Mute>();
-    Module1.FreeJournalMuteHandle((NativeRecord08*)&mute);
+    Module1.FreeJournalMuteHandle((JournalMuteHandle*)&mute);
     Assert.Equal(0L, mute);
     Module1.LastDeleted = null;
-    Module1.FreeJournalMuteHandle((NativeRecord08*)&mute);
+    Module1.FreeJournalMuteHandle((JournalMuteHandle*)&mute);
     Assert.True(Module1.LastDeleted == null);
 
     long narrow = NarrowString("abc");
-    Module1.ReleaseNarrowStringHandle((NativeRecord09*)&narrow);
+    Module1.ReleaseNarrowStringHandle((NarrowStringHandle*)&narrow);
     Assert.Equal(0L, narrow);
   }
 
   [Fact]
   public void NarrowStringHolderIsFreedOnlyWithTheFreeFlag()
   {
-    NativeRecord09* holder = Native.New<NativeRecord09>();
+    NarrowStringHandle* holder = Native.New<NarrowStringHandle>();
     *(long*)holder = NarrowString("abc");
     void* narrow = *(void**)holder;
     Assert.True(Module1.ReleaseNarrowStringHandleAndFree(holder, 0) == holder);

@@ -12,13 +12,13 @@ namespace ATL
     [SpecialName]
     public unsafe static void Assign(NativeHandle* A_0, NativeHandle* A_1)
     {
-      Module1.cgf(A_0, A_1);
+      Module1.AssignNativeHandle(A_0, A_1);
     }
 
     [SpecialName]
     public unsafe static void Destroy(NativeHandle* A_0)
     {
-      Module1.cgg(A_0);
+      Module1.DestroyNativeHandle(A_0);
     }
   }
 }
