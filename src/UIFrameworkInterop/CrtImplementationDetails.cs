@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 // The C++/CLI runtime's implementation details that the module's start-up code uses
-namespace b
+namespace CrtImplementationDetails
 {
   internal class ModuleLoadException : Exception
   {

@@ -14,7 +14,7 @@ using System.Windows.Resources;
 using Autodesk.Internal.Windows;
 using Autodesk.Internal.Windows.ToolBars;
 using ATL;
-using b;
+using CrtImplementationDetails;
 
 internal partial class Module1
 {

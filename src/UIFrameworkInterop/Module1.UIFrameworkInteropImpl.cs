@@ -925,7 +925,7 @@ internal partial class Module1
 		UIFramework.RevitQuickAccessToolbar.AddCustomizeQATDlgItem(new System.String(GetStringBuffer(Id)), bAvailable);
 	}
 	#endregion (functions: public)
-	unsafe internal static void EnableQatJournaling(d.SelfDisposingQATJournalingShutOff* self)
+	unsafe internal static void EnableQatJournaling(SelfDisposingQATJournalingShutOff* self)
 	{
 		UIFramework.RevitQuickAccessToolbar.ShouldJournal = true;
 	}

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using b;
+using CrtImplementationDetails;
 
 // The module's own start-up, exit lists and native singletons (the C++/CLI start-up code)
 internal partial class Module1

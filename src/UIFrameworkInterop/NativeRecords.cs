@@ -87,14 +87,11 @@ internal struct JournalMgrBase
   }
 }
 
-namespace d
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+internal struct SelfDisposingQATJournalingShutOff
 {
-  [NativeCppClass]
-  [StructLayout(LayoutKind.Sequential, Size = 8)]
-  internal struct SelfDisposingQATJournalingShutOff
-  {
-    private long value;
-  }
+  private long value;
 }
 
 // Native memory blocks, standard library pieces and Win32 handles

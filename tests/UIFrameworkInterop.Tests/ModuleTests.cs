@@ -92,7 +92,7 @@ public unsafe class ModuleTests
 
   private static void StartWithoutUninitializer()
   {
-    b.ModuleUninitializer._ModuleUninitializer = null;
+    CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer = null;
     var probe = (Probe)AppDomain.CurrentDomain.GetData("probe");
     try
     {
