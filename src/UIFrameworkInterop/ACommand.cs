@@ -8,13 +8,13 @@ internal struct ACommand
   private long value;
 
   [SpecialName]
-  public unsafe static void Assign(ACommand* A_0, ACommand* A_1)
+  public unsafe static void Assign(ACommand* self, ACommand* source)
   {
-    *(long*) A_0 = *(long*) A_1;
+    *(long*) self = *(long*) source;
   }
 
   [SpecialName]
-  public unsafe static void Destroy(ACommand* A_0)
+  public unsafe static void Destroy(ACommand* self)
   {
   }
 }

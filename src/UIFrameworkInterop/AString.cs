@@ -8,14 +8,14 @@ internal struct AString
   private long value;
 
   [SpecialName]
-  public unsafe static void Assign(AString* A_0, AString* A_1)
+  public unsafe static void Assign(AString* self, AString* source)
   {
-    Module1.AssignString(A_0, A_1);
+    Module1.AssignString(self, source);
   }
 
   [SpecialName]
-  public unsafe static void Destroy(AString* A_0)
+  public unsafe static void Destroy(AString* self)
   {
-    Module1.DestroyString(A_0);
+    Module1.DestroyString(self);
   }
 }

@@ -8,8 +8,8 @@ internal struct CoreId
   private int value;
 
   [SpecialName]
-  public unsafe static void Assign(CoreId* A_0, CoreId* A_1)
+  public unsafe static void Assign(CoreId* self, CoreId* source)
   {
-    *(int*) A_0 = *(int*) A_1;
+    *(int*) self = *(int*) source;
   }
 }

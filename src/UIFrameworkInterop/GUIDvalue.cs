@@ -9,8 +9,8 @@ internal struct GUIDvalue
   private int data;
 
   [SpecialName]
-  public unsafe static void Assign(GUIDvalue* A_0, GUIDvalue* A_1)
+  public unsafe static void Assign(GUIDvalue* self, GUIDvalue* source)
   {
-    Module1.AssignGuid(A_0, A_1);
+    Module1.AssignGuid(self, source);
   }
 }

@@ -18,7 +18,7 @@ using CrtImplementationDetails;
 
 internal partial class Module1
 {
-  internal static unsafe HICON__* GetQuickAccessItemIcon(QuickAccessToolbarWrapper* e, int index)
+  internal static unsafe HICON__* GetQuickAccessItemIcon(QuickAccessToolbarWrapper* self, int index)
   {
     try
     {
@@ -140,7 +140,7 @@ internal partial class Module1
     pTheme.InactiveBorderBrush = chromeBrush;
   }
 
-  internal static unsafe void ApplyAllThemes(DLLAccess_UIFrameworkInteropImpl* e)
+  internal static unsafe void ApplyAllThemes(DLLAccess_UIFrameworkInteropImpl* self)
   {
     Module1.ApplyRibbonTheme(Themes.Light, 4292138196U, 4281348144U);
     Module1.ApplyToolBarTheme(ToolBarThemes.LightInfoCenterToolBar, 4292138196U);
@@ -159,33 +159,33 @@ internal partial class Module1
     Module1.ApplyThemeDictionary("ContextualTabThemeDictionary");
   }
 
-  internal static unsafe void NotifyLineStyleEnabledChanged(DLLAccess_UIFrameworkInteropImpl* e)
+  internal static unsafe void NotifyLineStyleEnabledChanged(DLLAccess_UIFrameworkInteropImpl* self)
   {
     UIFramework.LineStyleComboEnabledState.notifyNewTransactionPermittedChanged();
   }
 
-  internal static unsafe void NotifyStairsAlignEnabledChanged(DLLAccess_UIFrameworkInteropImpl* e)
+  internal static unsafe void NotifyStairsAlignEnabledChanged(DLLAccess_UIFrameworkInteropImpl* self)
   {
     UIFramework.StairsAlignWithComboEnabledState.notifyConnectedLevelsChanged();
   }
 
-  internal static unsafe void RefreshUiLayout(DLLAccess_UIFrameworkInteropImpl* e)
+  internal static unsafe void RefreshUiLayout(DLLAccess_UIFrameworkInteropImpl* self)
   {
     Module1.RefreshLayout();
   }
 
-  internal static unsafe void LoadUiStateEntry(DLLAccess_UIFrameworkInteropImpl* e, AString* strStateFile)
+  internal static unsafe void LoadUiStateEntry(DLLAccess_UIFrameworkInteropImpl* self, AString* strStateFile)
   {
     Module1.LoadUiState(strStateFile);
   }
 
-  internal static unsafe void SaveUiState(DLLAccess_UIFrameworkInteropImpl* e, AString* strStateFile)
+  internal static unsafe void SaveUiState(DLLAccess_UIFrameworkInteropImpl* self, AString* strStateFile)
   {
     UIFramework.UIStateManager.SaveState(new string(Module1.GetStringBuffer(strStateFile)));
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool FindCommandControl(DLLAccess_UIFrameworkInteropImpl* e, AString* id)
+  internal static unsafe bool FindCommandControl(DLLAccess_UIFrameworkInteropImpl* self, AString* id)
   {
     if (Module1.IsEmptyString(id))
       return false;
@@ -212,18 +212,18 @@ internal partial class Module1
     return controlExistenceChecker.Found;
   }
 
-  internal static unsafe void PlayBackJournalEvent(DLLAccess_UIFrameworkInteropImpl* e, AString* journalStr)
+  internal static unsafe void PlayBackJournalEvent(DLLAccess_UIFrameworkInteropImpl* self, AString* journalStr)
   {
     UIFramework.JournalRibbonEvent.playBack(new string(Module1.GetStringBuffer(journalStr)));
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool ReplayJournalEntry(DLLAccess_UIFrameworkInteropImpl* e, JournalFileArchive* jfa, AString* journalStr)
+  internal static unsafe bool ReplayJournalEntry(DLLAccess_UIFrameworkInteropImpl* self, JournalFileArchive* jfa, AString* journalStr)
   {
     return Module1.PlayBackJournalEntry(jfa, journalStr);
   }
 
-  internal static unsafe void ClearManagerStateChangeHandler(ReceiverForManagerStateChange* e)
+  internal static unsafe void ClearManagerStateChangeHandler(ReceiverForManagerStateChange* self)
   {
     Module1.managerStateChangeReceiver = null;
   }
@@ -234,7 +234,7 @@ internal partial class Module1
       Module1.CreateManagerStateChangeReceiver();
   }
 
-  internal static unsafe void ClearHardwareAccelerationHandler(ReceiverForHardwareAccleerationOptionChange* e)
+  internal static unsafe void ClearHardwareAccelerationHandler(ReceiverForHardwareAccleerationOptionChange* self)
   {
     Module1.hardwareAccelerationReceiver = null;
   }
@@ -245,63 +245,63 @@ internal partial class Module1
       Module1.CreateHardwareAccelerationReceiver();
   }
 
-  internal static unsafe AString* CopyAString(AString* e, string pString)
+  internal static unsafe AString* CopyAString(AString* self, string pString)
   {
-    NativeHandle* p = (NativeHandle*) e;
+    NativeHandle* p = (NativeHandle*) self;
     bool flag = false;
     try
     {
-      if (e != null)
-        Module1.SetString((NativeHandle*) e, pString);
+      if (self != null)
+        Module1.SetString((NativeHandle*) self, pString);
       flag = true;
     }
     finally
     {
       if (!flag)
-        Module1.delete((void*) p, (void*) e);
+        Module1.delete((void*) p, (void*) self);
     }
-    return e;
+    return self;
   }
 
   [SecuritySafeCritical]
-  internal static unsafe UIFramework.WorksharingNotificationWindow GetNotificationWindow(GcHandleSlot* e)
+  internal static unsafe UIFramework.WorksharingNotificationWindow GetNotificationWindow(GcHandleSlot* self)
   {
-    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
     return (UIFramework.WorksharingNotificationWindow) handle.Target;
   }
 
   [SecuritySafeCritical]
-  internal static unsafe UIFramework.WorksharingNotificationWindow ReadNotificationWindow(GcHandleSlot* e)
+  internal static unsafe UIFramework.WorksharingNotificationWindow ReadNotificationWindow(GcHandleSlot* self)
   {
-    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
     return (UIFramework.WorksharingNotificationWindow) handle.Target;
   }
 
   [DebuggerStepThrough]
   [SecurityCritical]
-  internal static unsafe GcHandleSlot* SetNotificationWindow(GcHandleSlot* e, UIFramework.WorksharingNotificationWindow t)
+  internal static unsafe GcHandleSlot* SetNotificationWindow(GcHandleSlot* self, UIFramework.WorksharingNotificationWindow value)
   {
-    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
-    handle.Target = (object) t;
-    return e;
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
+    handle.Target = (object) value;
+    return self;
   }
 
   [SecurityCritical]
   [DebuggerStepThrough]
-  internal static unsafe void FreeNotificationHandle(GcHandleSlot* e)
+  internal static unsafe void FreeNotificationHandle(GcHandleSlot* self)
   {
-    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
     handle.Free();
-    *(long*) e = 0L;
+    *(long*) self = 0L;
   }
 
   [SpecialName]
-  internal static unsafe GcHandleSlot* CopyNotificationHandle(GcHandleSlot* e, GcHandleSlot* source)
+  internal static unsafe GcHandleSlot* CopyNotificationHandle(GcHandleSlot* self, GcHandleSlot* source)
   {
     GCHandle sourceHandle = GCHandle.FromIntPtr(new IntPtr(*(long*) source));
     IntPtr copy = GCHandle.ToIntPtr(GCHandle.Alloc(sourceHandle.Target));
-    *(long*) e = copy.ToInt64();
-    return e;
+    *(long*) self = copy.ToInt64();
+    return self;
   }
 
   internal static void ThrowNestedLoadException(Exception innerException, Exception nestedException)
@@ -396,17 +396,17 @@ internal partial class Module1
   }
 
   [SecuritySafeCritical]
-  internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* e)
+  internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* self)
   {
-    Module1.SetErrorMessage((ErrorMessageSlot*) e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+    Module1.SetErrorMessage((ErrorMessageSlot*) self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
     Module1.MarkDefaultDomainInitialized();
   }
 
   [SecurityCritical]
   [DebuggerStepThrough]
-  internal static unsafe void RegisterUnloadEvents(LanguageSupport* e)
+  internal static unsafe void RegisterUnloadEvents(LanguageSupport* self)
   {
-    Module1.SetErrorMessage((ErrorMessageSlot*) e, "The C++ module failed to load during registration for the unload events.\n");
+    Module1.SetErrorMessage((ErrorMessageSlot*) self, "The C++ module failed to load during registration for the unload events.\n");
     Module1.RegisterModuleUninitializer(new EventHandler(Module1.OnDomainUnload));
   }
 
@@ -448,7 +448,7 @@ internal partial class Module1
   [SecurityCritical]
   [DebuggerStepThrough]
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-  internal static unsafe void HandleRegistrationFailure(LanguageSupport* e, Exception innerException)
+  internal static unsafe void HandleRegistrationFailure(LanguageSupport* self, Exception innerException)
   {
     try
     {
@@ -470,28 +470,28 @@ internal partial class Module1
   }
 
   [SecurityCritical]
-  internal static unsafe LanguageSupport* CreateLanguageSupportHandle(LanguageSupport* e)
+  internal static unsafe LanguageSupport* CreateLanguageSupportHandle(LanguageSupport* self)
   {
-    Module1.AllocGCHandle((ErrorMessageSlot*) e);
-    return e;
+    Module1.AllocGCHandle((ErrorMessageSlot*) self);
+    return self;
   }
 
   [SecurityCritical]
-  internal static unsafe void ReleaseLanguageSupport(LanguageSupport* e)
+  internal static unsafe void ReleaseLanguageSupport(LanguageSupport* self)
   {
-    Module1.FreeGCHandle((ErrorMessageSlot*) e);
+    Module1.FreeGCHandle((ErrorMessageSlot*) self);
   }
 
   [DebuggerStepThrough]
   [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
   [SecurityCritical]
-  internal static unsafe void InitializeManagedModule(LanguageSupport* e)
+  internal static unsafe void InitializeManagedModule(LanguageSupport* self)
   {
     bool flag = false;
     RuntimeHelpers.PrepareConstrainedRegions();
     try
     {
-      Module1.SetErrorMessage((ErrorMessageSlot*) e, "The C++ module failed to load.\n");
+      Module1.SetErrorMessage((ErrorMessageSlot*) self, "The C++ module failed to load.\n");
       RuntimeHelpers.PrepareConstrainedRegions();
       try
       {
@@ -501,53 +501,53 @@ internal partial class Module1
         Interlocked.Increment(ref Module1.DomainCount);
         flag = true;
       }
-      Module1.InitializeLanguageSupport(e);
+      Module1.InitializeLanguageSupport(self);
     }
     catch (Exception ex)
     {
       if (flag)
-        Module1.HandleRegistrationFailure(e, ex);
-      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) e), ex);
+        Module1.HandleRegistrationFailure(self, ex);
+      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) self), ex);
     }
     catch
     {
       if (flag)
-        Module1.HandleRegistrationFailure(e, (Exception) null);
-      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) e), (Exception) null);
+        Module1.HandleRegistrationFailure(self, (Exception) null);
+      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) self), (Exception) null);
     }
   }
 
   [SecuritySafeCritical]
-  internal static unsafe string GetErrorMessage(ErrorMessageSlot* e)
+  internal static unsafe string GetErrorMessage(ErrorMessageSlot* self)
   {
-    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
     return (string) handle.Target;
   }
 
   [DebuggerStepThrough]
   [SecurityCritical]
-  internal static unsafe ErrorMessageSlot* SetErrorMessage(ErrorMessageSlot* e, string t)
+  internal static unsafe ErrorMessageSlot* SetErrorMessage(ErrorMessageSlot* self, string value)
   {
-    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
-    handle.Target = (object) t;
-    return e;
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
+    handle.Target = (object) value;
+    return self;
   }
 
   [SecurityCritical]
   [DebuggerStepThrough]
-  internal static unsafe void FreeGCHandle(ErrorMessageSlot* e)
+  internal static unsafe void FreeGCHandle(ErrorMessageSlot* self)
   {
-    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) e));
+    GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
     handle.Free();
-    *(long*) e = 0L;
+    *(long*) self = 0L;
   }
 
   [DebuggerStepThrough]
   [SecuritySafeCritical]
-  internal static unsafe ErrorMessageSlot* AllocGCHandle(ErrorMessageSlot* e)
+  internal static unsafe ErrorMessageSlot* AllocGCHandle(ErrorMessageSlot* self)
   {
-    *(long*) e = GCHandle.ToIntPtr(GCHandle.Alloc((object) null)).ToInt64();
-    return e;
+    *(long*) self = GCHandle.ToIntPtr(GCHandle.Alloc((object) null)).ToInt64();
+    return self;
   }
 
   [SecurityCritical]

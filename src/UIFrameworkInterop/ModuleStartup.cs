@@ -63,14 +63,14 @@ internal partial class Module1
 		}
 	}
 
-	unsafe internal static void InitializeLanguageSupport(LanguageSupport* e)
+	unsafe internal static void InitializeLanguageSupport(LanguageSupport* self)
 	{
 		IsDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
-		InitializeDefaultAppDomain(e);
+		InitializeDefaultAppDomain(self);
 		_initatexit_m();
 		_initatexit_app_domain();
 		RegisterExitHandler();
-		RegisterUnloadEvents(e);
+		RegisterUnloadEvents(self);
 		Initialized = 1;
 	}
 

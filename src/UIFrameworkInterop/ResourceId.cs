@@ -8,8 +8,8 @@ internal struct ResourceId
   private long value;
 
   [SpecialName]
-  public unsafe static void Destroy(ResourceId* A_0)
+  public unsafe static void Destroy(ResourceId* self)
   {
-    Module1.DestroyResourceId(A_0);
+    Module1.DestroyResourceId(self);
   }
 }

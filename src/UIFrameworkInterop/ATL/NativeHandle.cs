@@ -10,15 +10,15 @@ namespace ATL
     private long handle;
 
     [SpecialName]
-    public unsafe static void Assign(NativeHandle* A_0, NativeHandle* A_1)
+    public unsafe static void Assign(NativeHandle* self, NativeHandle* source)
     {
-      Module1.AssignNativeHandle(A_0, A_1);
+      Module1.AssignNativeHandle(self, source);
     }
 
     [SpecialName]
-    public unsafe static void Destroy(NativeHandle* A_0)
+    public unsafe static void Destroy(NativeHandle* self)
     {
-      Module1.DestroyNativeHandle(A_0);
+      Module1.DestroyNativeHandle(self);
     }
   }
 }
