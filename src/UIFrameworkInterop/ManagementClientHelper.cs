@@ -10,8 +10,7 @@ internal class ManagementClientHelper : IDisposable
   public unsafe ManagementClientHelper(int nFolderIndex, GUIDvalue* parentGuid)
   {
     this.m_nFolderIndex = nFolderIndex;
-    System.Guid guid1 = Module1.ToManagedGuid(Module1.GetGuidValue(parentGuid));
-    this.m_parentGuid = guid1;
+    this.m_parentGuid = Module1.ToManagedGuid(Module1.GetGuidValue(parentGuid));
     Module1.CollaborateShellFolderUtils_referenceFolder(this.m_nFolderIndex);
   }
 
@@ -51,6 +50,6 @@ internal class ManagementClientHelper : IDisposable
   public void Dispose()
   {
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
+    GC.SuppressFinalize(this);
   }
 }

@@ -22,7 +22,7 @@ internal partial class Module1
   {
     try
     {
-      Collection<Autodesk.Windows.RibbonItem> items = (Collection<Autodesk.Windows.RibbonItem>) ((Autodesk.Windows.ToolBars.ToolBarSource) Autodesk.Windows.ComponentManager.QuickAccessToolBar).Items;
+      Collection<Autodesk.Windows.RibbonItem> items = Autodesk.Windows.ComponentManager.QuickAccessToolBar.Items;
       if (items == null || items.Count <= index)
         return null;
       Autodesk.Windows.RibbonItem item = items[index];
@@ -54,7 +54,7 @@ internal partial class Module1
       else
       {
         System.Drawing.Bitmap source = new System.Drawing.Bitmap(stream);
-        System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap((System.Drawing.Image) source, 16, 16);
+        System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(source, 16, 16);
         IntPtr hicon = bitmap.GetHicon();
         icon = Module1.DuplicateIcon(null, (HICON__*) hicon.ToPointer());
         Module1.DestroyIcon((HICON__*) hicon.ToPointer());
@@ -100,13 +100,13 @@ internal partial class Module1
 
   internal static void ApplyRibbonTheme(Theme pTheme, uint chromeColorRef, uint tabHeaderForeColorRef)
   {
-    Color chromeColor = Color.FromRgb((byte) (chromeColorRef & (uint) byte.MaxValue), (byte) ((uint) (ushort) chromeColorRef >> 8), (byte) (chromeColorRef >> 16));
+    Color chromeColor = Color.FromRgb((byte) (chromeColorRef & byte.MaxValue), (byte) (chromeColorRef >> 8), (byte) (chromeColorRef >> 16));
     SolidColorBrush chromeBrush = Module1.CreateFrozenBrush(chromeColor);
     LinearGradientBrush chromeGradient = Module1.CreateFrozenGradientBrush(chromeColor);
     Color panelColor = Color.FromRgb(246, 246, 246);
     SolidColorBrush panelBrush = Module1.CreateFrozenBrush(panelColor);
     LinearGradientBrush panelGradient = Module1.CreateFrozenGradientBrush(panelColor);
-    SolidColorBrush tabHeaderForeBrush = Module1.CreateFrozenBrush(Color.FromRgb((byte) (tabHeaderForeColorRef & (uint) byte.MaxValue), (byte) ((uint) (ushort) tabHeaderForeColorRef >> 8), (byte) (tabHeaderForeColorRef >> 16)));
+    SolidColorBrush tabHeaderForeBrush = Module1.CreateFrozenBrush(Color.FromRgb((byte) (tabHeaderForeColorRef & byte.MaxValue), (byte) (tabHeaderForeColorRef >> 8), (byte) (tabHeaderForeColorRef >> 16)));
     SolidColorBrush separatorBrush = Module1.CreateFrozenBrush(Color.FromRgb(221, 221, 221));
     pTheme.Ribbon.PanelBarBackground = chromeGradient;
     pTheme.Ribbon.TabBarBackground = chromeBrush;
@@ -133,7 +133,7 @@ internal partial class Module1
 
   internal static void ApplyToolBarTheme(ToolBarTheme pTheme, uint chromeColorRef)
   {
-    SolidColorBrush chromeBrush = Module1.CreateFrozenBrush(Color.FromRgb((byte) (chromeColorRef & (uint) byte.MaxValue), (byte) ((uint) (ushort) chromeColorRef >> 8), (byte) (chromeColorRef >> 16)));
+    SolidColorBrush chromeBrush = Module1.CreateFrozenBrush(Color.FromRgb((byte) (chromeColorRef & byte.MaxValue), (byte) (chromeColorRef >> 8), (byte) (chromeColorRef >> 16)));
     pTheme.ActiveBrush = chromeBrush;
     pTheme.ActiveBorderBrush = chromeBrush;
     pTheme.InactiveBrush = chromeBrush;
@@ -192,21 +192,21 @@ internal partial class Module1
     string stringId = new string(Module1.GetStringBuffer(id));
     UIFramework.RevitApplicationMenu.InitializeMenu();
     UIFramework.CommandControlExistenceChecker controlExistenceChecker = new UIFramework.CommandControlExistenceChecker(stringId);
-    UIFramework.WalkerBase walkerBase = new UIFramework.RibbonControlWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker, false);
+    UIFramework.WalkerBase walkerBase = new UIFramework.RibbonControlWalker(controlExistenceChecker, false);
     walkerBase.process();
     if (!controlExistenceChecker.Found)
     {
-      walkerBase = new UIFramework.ApplicationMenuWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker);
+      walkerBase = new UIFramework.ApplicationMenuWalker(controlExistenceChecker);
       walkerBase.process();
     }
     if (!controlExistenceChecker.Found)
     {
-      walkerBase = new UIFramework.QATWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker);
+      walkerBase = new UIFramework.QATWalker(controlExistenceChecker);
       walkerBase.process();
     }
     if (!controlExistenceChecker.Found)
     {
-      walkerBase = new UIFramework.InfoCenterWalker((UIFramework.IRibbonItemProcessor) controlExistenceChecker);
+      walkerBase = new UIFramework.InfoCenterWalker(controlExistenceChecker);
       walkerBase.process();
     }
     return controlExistenceChecker.Found;
@@ -247,7 +247,6 @@ internal partial class Module1
 
   internal static unsafe AString* CopyAString(AString* self, string pString)
   {
-    NativeHandle* p = (NativeHandle*) self;
     bool flag = false;
     try
     {
@@ -258,7 +257,7 @@ internal partial class Module1
     finally
     {
       if (!flag)
-        Module1.delete((void*) p, (void*) self);
+        Module1.delete(self, self);
     }
     return self;
   }
@@ -282,7 +281,7 @@ internal partial class Module1
   internal static unsafe GcHandleSlot* SetNotificationWindow(GcHandleSlot* self, UIFramework.WorksharingNotificationWindow value)
   {
     GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
-    handle.Target = (object) value;
+    handle.Target = value;
     return self;
   }
 
@@ -327,18 +326,13 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool __scrt_is_safe_for_managed_code()
   {
-    int result;
-    if (__scrt_native_dllmain_reason > 1U)
-      result = 1;
-    else
-      result = 0;
-    return result != 0;
+    return __scrt_native_dllmain_reason > 1U;
   }
 
   [SecuritySafeCritical]
   internal static unsafe int KeepAliveCookie(void* cookie)
   {
-    GC.KeepAlive((object) int.MaxValue);
+    GC.KeepAlive(int.MaxValue);
     return 0;
   }
 
@@ -346,12 +340,7 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool IsNativeStartupComplete()
   {
-    int result;
-    if (Module1.HasPerProcessInitializers() && !Module1.InitializedPerProcess || Module1.HasNativeInitializers() && !Module1.InitializedNative && Module1.__scrt_current_native_startup_state == default(__scrt_native_startup_state))
-      result = 1;
-    else
-      result = 0;
-    return result != 0;
+    return Module1.HasPerProcessInitializers() && !Module1.InitializedPerProcess || Module1.HasNativeInitializers() && !Module1.InitializedNative && Module1.__scrt_current_native_startup_state == default(__scrt_native_startup_state);
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
@@ -465,7 +454,7 @@ internal partial class Module1
     }
     catch
     {
-      Module1.ThrowNestedLoadException(innerException, (Exception) null);
+      Module1.ThrowNestedLoadException(innerException, null);
     }
   }
 
@@ -512,8 +501,8 @@ internal partial class Module1
     catch
     {
       if (flag)
-        Module1.HandleRegistrationFailure(self, (Exception) null);
-      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) self), (Exception) null);
+        Module1.HandleRegistrationFailure(self, null);
+      Module1.ThrowModuleLoadException(Module1.GetErrorMessage((ErrorMessageSlot*) self), null);
     }
   }
 
@@ -529,7 +518,7 @@ internal partial class Module1
   internal static unsafe ErrorMessageSlot* SetErrorMessage(ErrorMessageSlot* self, string value)
   {
     GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*) self));
-    handle.Target = (object) value;
+    handle.Target = value;
     return self;
   }
 
@@ -546,7 +535,7 @@ internal partial class Module1
   [SecuritySafeCritical]
   internal static unsafe ErrorMessageSlot* AllocGCHandle(ErrorMessageSlot* self)
   {
-    *(long*) self = GCHandle.ToIntPtr(GCHandle.Alloc((object) null)).ToInt64();
+    *(long*) self = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
     return self;
   }
 
@@ -555,8 +544,8 @@ internal partial class Module1
   internal static unsafe ValueType GetStoredValue()
   {
     if (Module1.LockObjectHandle != null)
-      return (ValueType) GCHandle.FromIntPtr(new IntPtr(Module1.LockObjectHandle));
-    return (ValueType) null;
+      return GCHandle.FromIntPtr(new IntPtr(Module1.LockObjectHandle));
+    return null;
   }
 
   [SecurityCritical]
@@ -572,12 +561,7 @@ internal partial class Module1
   [return: MarshalAs(UnmanagedType.U1)]
   internal static bool HasLockObject()
   {
-    int result;
-    if (Module1.GetLockObject() == null)
-      result = 0;
-    else
-      result = 1;
-    return result != 0;
+    return Module1.GetLockObject() != null;
   }
 
   [SecurityCritical]
@@ -589,14 +573,14 @@ internal partial class Module1
       Module1.SetStoredValue(new object());
       Module1.LockDepth = 0;
     }
-    Module1.LockDepth = Module1.LockDepth + 1;
+    ++Module1.LockDepth;
   }
 
   [DebuggerStepThrough]
   [SecurityCritical]
   internal static void DecrementLockDepth()
   {
-    Module1.LockDepth = Module1.LockDepth + -1;
+    --Module1.LockDepth;
     if (Module1.LockDepth != 0)
       return;
     Module1.FreeLockObject();
@@ -664,11 +648,10 @@ internal partial class Module1
   [DebuggerStepThrough]
   internal static unsafe int _initatexit_m()
   {
-    bool flag = true;
     int result = 0;
-    if (Module1.AcquireLockObject() == flag)
+    if (Module1.AcquireLockObject())
     {
-      Module1.__onexitbegin_m = (delegate*<void>*) EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
+      Module1.__onexitbegin_m = EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
       Module1.__onexitend_m = Module1.__onexitbegin_m;
       Module1.__exit_list_size_m = 32UL;
       result = 1;
@@ -680,10 +663,9 @@ internal partial class Module1
   [SecurityCritical]
   internal static unsafe int _initatexit_app_domain()
   {
-    bool flag = true;
-    if (Module1.AcquireLockObject() == flag)
+    if (Module1.AcquireLockObject())
     {
-      Module1.__onexitbegin_app_domain = (delegate*<void>*) EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
+      Module1.__onexitbegin_app_domain = EncodePointer(Marshal.AllocHGlobal(256).ToPointer());
       Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
       Module1.__exit_list_size_app_domain = 32UL;
     }

@@ -295,7 +295,7 @@ internal partial class Module1
 	{
 		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
 		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
-		handle.Target = (object)(value);
+		handle.Target = value;
 		return self;
 	}
 
@@ -463,7 +463,6 @@ internal partial class Module1
 
 	internal static void OnHelpClicked(object sender, Autodesk.Internal.InfoCenter.HelpEventArgs args)
 	{
-		System.Boolean bChm = true;
 		if (args == null)
 		{
 			System.Diagnostics.Debug.WriteLine("OnHelpClicked called with NULL argument");
@@ -472,7 +471,7 @@ internal partial class Module1
 		{
 			System.String str = "InfoCenter Help Button Clicked";
 			System.String queryString = "";
-			if (args.IsChmFile == bChm)
+			if (args.IsChmFile)
 			{
 				queryString += "[CHM File Name]:";
 				queryString += args.ChmFilename;
@@ -740,7 +739,7 @@ internal partial class Module1
 	{
 		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
 		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
-		handle.Target = (object)(value);
+		handle.Target = value;
 		return self;
 	}
 
@@ -780,7 +779,7 @@ internal partial class Module1
 	{
 		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
 		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
-		handle.Target = (object)(value);
+		handle.Target = value;
 		return self;
 	}
 
@@ -874,7 +873,7 @@ internal partial class Module1
 		if (mute != null)
 		{
 			ReleaseMute(mute);
-			delete((void*)mute, (ulong)4);
+			delete(mute, 4);
 		}
 		*(long*)self = 0L;
 	}

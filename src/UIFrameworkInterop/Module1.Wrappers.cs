@@ -16,7 +16,7 @@ internal partial class Module1
 	// Registers the handler that tears down the module's globals at process exit
 	internal unsafe static void RegisterExitHandler()
 	{
-		_atexit_m((delegate*<void>)(&DestroyGlobalsAtExit));
+		_atexit_m(&DestroyGlobalsAtExit);
 	}
 
 	// Clears the global web services UI instance
@@ -178,16 +178,16 @@ internal partial class Module1
 	{
 		if (UIFramework.MainWindow.getMainWnd() == null)
 		{
-			UIFramework.MainWindow mainWindow = new UIFramework.MainWindow();
+			new UIFramework.MainWindow();
 		}
 	}
 
 	// Shows the main window if it exists and is hidden
 	internal unsafe static void ShowMainWindowIfHidden(AMainWindowWrapper* self)
 	{
-		if (UIFramework.MainWindow.getMainWnd() != null && !((UIElement)UIFramework.MainWindow.getMainWnd()).IsVisible)
+		if (UIFramework.MainWindow.getMainWnd() != null && !UIFramework.MainWindow.getMainWnd().IsVisible)
 		{
-			((Window)UIFramework.MainWindow.getMainWnd()).Show();
+			UIFramework.MainWindow.getMainWnd().Show();
 		}
 	}
 
@@ -281,7 +281,7 @@ internal partial class Module1
 			return false;
 		}
 
-		foreach (Autodesk.Windows.RibbonTab tab in ((Autodesk.Windows.RibbonControl)UIFramework.RevitRibbonControl.RibbonControl).Tabs)
+		foreach (Autodesk.Windows.RibbonTab tab in UIFramework.RevitRibbonControl.RibbonControl.Tabs)
 		{
 			if (tab != null && tab.IsContextualTab && !tab.IsMergedContextualTab)
 			{
@@ -300,7 +300,7 @@ internal partial class Module1
 			return Err.Failed;
 		}
 
-		foreach (Autodesk.Windows.RibbonTab tab in ((Autodesk.Windows.RibbonControl)UIFramework.RevitRibbonControl.RibbonControl).Tabs)
+		foreach (Autodesk.Windows.RibbonTab tab in UIFramework.RevitRibbonControl.RibbonControl.Tabs)
 		{
 			if (tab != null && tab.IsContextualTab && !tab.IsMergedContextualTab)
 			{
@@ -970,12 +970,12 @@ internal partial class Module1
 	// Hides a promoted control on a dialog bar and resizes the bar
 	internal unsafe static void HideStatusBarPromotedControl(ApplicationStatusBarWrapper* self, AString* strDialogId, AString* strControlId)
 	{
-		string param = new string(GetStringBuffer(strDialogId));
-		string param2 = new string(GetStringBuffer(strControlId));
-		if (UIFrameworkServices.DialogBarService.hidePromotedControl(param, param2))
+		string strDlgBarName = new string(GetStringBuffer(strDialogId));
+		string strControlName = new string(GetStringBuffer(strControlId));
+		if (UIFrameworkServices.DialogBarService.hidePromotedControl(strDlgBarName, strControlName))
 		{
 			List<string> list = new List<string>();
-			list.Add(param);
+			list.Add(strDlgBarName);
 			UIFrameworkServices.DialogBarService.resizeDBar(list, true);
 		}
 	}
