@@ -198,8 +198,8 @@ internal partial class Module1
 				to[i] = from[i];
 	}
 
-	// memcpy_s: copies when it fits, else zeroes the destination
-	unsafe internal static void CopyMemoryChecked(void* destination, ulong destinationSize, void* source, ulong count)
+	// Copies when it fits, else zeroes the destination
+	unsafe internal static void memcpy_s(void* destination, ulong destinationSize, void* source, ulong count)
 	{
 		if (count <= destinationSize)
 			memmove(destination, source, count);

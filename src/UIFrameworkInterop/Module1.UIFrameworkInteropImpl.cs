@@ -71,7 +71,7 @@ internal partial class Module1
 
 	#region Functions to check state of control
 
-	unsafe internal static System.IntPtr HandleGetDlgCodeMessage2(System.IntPtr hwnd, int msg, System.IntPtr wParam, System.IntPtr lParam, ref bool handled)
+	unsafe internal static System.IntPtr HandleGetDlgCodeWantAllKeys(System.IntPtr hwnd, int msg, System.IntPtr wParam, System.IntPtr lParam, ref bool handled)
 	{
 		if (msg == 0x0087) //0x0087 WM_GETDLGCODE
 		{

@@ -263,7 +263,7 @@ internal partial class Module1
 	internal unsafe static void CopyBlockCount8(void* toObj, void* fromObj, ulong count)
 	{
 		ulong byteCount = count * 8;
-		CopyMemoryChecked(toObj, byteCount, fromObj, byteCount);
+		memcpy_s(toObj, byteCount, fromObj, byteCount);
 	}
 
 	// Command state for activating the contextual tab

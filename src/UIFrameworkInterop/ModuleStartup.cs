@@ -115,8 +115,8 @@ internal partial class Module1
 		LockObjectHandle = null;
 	}
 
-	// Appends f to the module exit list, growing it when full
-	unsafe internal static int _atexit_m(delegate*<void> f)
+	// Appends the function to the module exit list, growing it when full
+	unsafe internal static int _atexit_m(delegate*<void> function)
 	{
 		if (__onexitbegin_m == null)
 			return -1;
@@ -127,7 +127,7 @@ internal partial class Module1
 			__onexitbegin_m = Marshal.ReAllocHGlobal(new IntPtr(__onexitbegin_m), new IntPtr((long)(__exit_list_size_m * (ulong)sizeof(void*)))).ToPointer();
 			__onexitend_m = (void**)__onexitbegin_m + count;
 		}
-		*(void**)__onexitend_m = (void*)f;
+		*(void**)__onexitend_m = (void*)function;
 		__onexitend_m = (void**)__onexitend_m + 1;
 		return 0;
 	}

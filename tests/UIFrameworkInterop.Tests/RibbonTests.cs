@@ -256,11 +256,11 @@ public unsafe class RibbonTests
     Assert.Equal((IntPtr)135, (IntPtr)Module1.HandleGetDlgCodeMessage(IntPtr.Zero, 0x87, IntPtr.Zero, IntPtr.Zero, ref handled));
     Assert.True(handled);
     handled = false;
-    Assert.Equal((IntPtr)4, Module1.HandleGetDlgCodeMessage2(IntPtr.Zero, 0x87, IntPtr.Zero, IntPtr.Zero, ref handled));
+    Assert.Equal((IntPtr)4, Module1.HandleGetDlgCodeWantAllKeys(IntPtr.Zero, 0x87, IntPtr.Zero, IntPtr.Zero, ref handled));
     Assert.True(handled);
     handled = false;
     Assert.Equal(IntPtr.Zero, (IntPtr)Module1.HandleGetDlgCodeMessage(IntPtr.Zero, 0x100, IntPtr.Zero, IntPtr.Zero, ref handled));
-    Assert.Equal(IntPtr.Zero, Module1.HandleGetDlgCodeMessage2(IntPtr.Zero, 0x100, IntPtr.Zero, IntPtr.Zero, ref handled));
+    Assert.Equal(IntPtr.Zero, Module1.HandleGetDlgCodeWantAllKeys(IntPtr.Zero, 0x100, IntPtr.Zero, IntPtr.Zero, ref handled));
     Assert.False(handled);
   }
 }
