@@ -252,8 +252,7 @@ internal partial class Module1
 	[System.Security.SecuritySafeCritical]
 	unsafe internal static System.Windows.Media.Visual GetVisualFromHandle(VisualHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		return (System.Windows.Media.Visual)(handle.Target);
 	}
 
@@ -261,8 +260,7 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	unsafe internal static void FreeVisualHandle(VisualHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		handle.Free();
 		*(long*)self = 0L;
 	}
@@ -276,16 +274,14 @@ internal partial class Module1
 	[System.Security.SecuritySafeCritical]
 	unsafe internal static UIFramework.RevitRibbonControl GetRibbonControl(RibbonControlHandleSlot* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		return (UIFramework.RevitRibbonControl)(handle.Target);
 	}
 
 	[System.Security.SecuritySafeCritical]
 	unsafe internal static UIFramework.RevitRibbonControl ResolveRibbonControl(RibbonControlHandleSlot* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		return (UIFramework.RevitRibbonControl)(handle.Target);
 	}
 
@@ -293,8 +289,7 @@ internal partial class Module1
 	[System.Security.SecurityCritical]
 	unsafe internal static RibbonControlHandleSlot* SetRibbonControlHandleTarget(RibbonControlHandleSlot* self, UIFramework.RevitRibbonControl value)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		handle.Target = value;
 		return self;
 	}
@@ -303,8 +298,7 @@ internal partial class Module1
 	[System.Security.SecurityCritical]
 	unsafe internal static void FreeRibbonControlHandle(RibbonControlHandleSlot* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		handle.Free();
 		*(long*)self = 0L;
 	}
@@ -720,16 +714,14 @@ internal partial class Module1
 	[System.Security.SecuritySafeCritical]
 	unsafe internal static Autodesk.Internal.InfoCenter.PaletteMgr GetPaletteManager(PaletteManagerHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		return (Autodesk.Internal.InfoCenter.PaletteMgr)(handle.Target);
 	}
 
 	[System.Security.SecuritySafeCritical]
 	unsafe internal static Autodesk.Internal.InfoCenter.PaletteMgr ResolvePaletteManager(PaletteManagerHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		return (Autodesk.Internal.InfoCenter.PaletteMgr)(handle.Target);
 	}
 
@@ -737,8 +729,7 @@ internal partial class Module1
 	[System.Security.SecurityCritical]
 	unsafe internal static PaletteManagerHandle* SetPaletteManagerHandleTarget(PaletteManagerHandle* self, Autodesk.Internal.InfoCenter.PaletteMgr value)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		handle.Target = value;
 		return self;
 	}
@@ -747,8 +738,7 @@ internal partial class Module1
 	[System.Security.SecurityCritical]
 	unsafe internal static void FreePaletteManagerHandle(PaletteManagerHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		handle.Free();
 		*(long*)self = 0L;
 	}
@@ -760,16 +750,14 @@ internal partial class Module1
 	[System.Security.SecuritySafeCritical]
 	unsafe internal static Autodesk.Internal.InfoCenter.InfoToolbar GetInfoToolbar(InfoToolbarHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		return (Autodesk.Internal.InfoCenter.InfoToolbar)(handle.Target);
 	}
 
 	[System.Security.SecuritySafeCritical]
 	unsafe internal static Autodesk.Internal.InfoCenter.InfoToolbar ResolveInfoToolbar(InfoToolbarHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		return (Autodesk.Internal.InfoCenter.InfoToolbar)(handle.Target);
 	}
 
@@ -777,8 +765,7 @@ internal partial class Module1
 	[System.Security.SecurityCritical]
 	unsafe internal static InfoToolbarHandle* SetInfoToolbarHandleTarget(InfoToolbarHandle* self, Autodesk.Internal.InfoCenter.InfoToolbar value)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		handle.Target = value;
 		return self;
 	}
@@ -787,8 +774,7 @@ internal partial class Module1
 	[System.Security.SecurityCritical]
 	unsafe internal static void FreeInfoToolbarHandle(InfoToolbarHandle* self)
 	{
-		System.IntPtr localhandle = new System.IntPtr(*(long*)self);
-		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)(localhandle);
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(long*)self);
 		handle.Free();
 		*(long*)self = 0L;
 	}
